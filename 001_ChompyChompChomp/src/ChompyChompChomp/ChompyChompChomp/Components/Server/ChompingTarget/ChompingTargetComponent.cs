@@ -1,0 +1,12 @@
+namespace LorlaZa.ChompyChompChomp.Components.Server.ChompingTarget
+{
+    using LorlaZa.ChompyChompChomp.Framework;
+
+    internal sealed class ChompingTargetComponent : ServerComponent<ChompingTargetData>
+    {
+        internal ChompingTargetComponent(GameData gameData)
+            : base(gameData)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace LorlaZa.ChompyChompChomp.Framework
+{
+    internal static class TypeCache<T>
+    {
+        internal static readonly Type Type;
+
+        static TypeCache()
+        {
+            Type type = typeof (T);
+            Type = type;
+        }
+    }
+}

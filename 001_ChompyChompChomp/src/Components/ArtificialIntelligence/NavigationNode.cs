@@ -1,0 +1,16 @@
+using Microsoft.Xna.Framework;
+
+namespace LorlaZa.ChompyChompChomp.Components.ArtificialIntelligence
+{
+    internal struct NavigationNode
+    {
+        internal readonly float[] DistanceToNode;        
+        internal readonly int LevelPositionIndex;
+
+        internal NavigationNode (int levelPositionIndex, float[] distanceToNode)
+        {
+            LevelPositionIndex = levelPositionIndex;
+            DistanceToNode = distanceToNode;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace LorlaZa.ChompyChompChomp.Components.Server.BlobbidyCount {
+    internal struct BlobbidyCountData {
+        internal int Count;
+    }
+}

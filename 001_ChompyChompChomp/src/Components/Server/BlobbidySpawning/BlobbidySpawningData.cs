@@ -1,0 +1,5 @@
+namespace LorlaZa.ChompyChompChomp.Components.Server.BlobbidySpawning {
+    internal struct BlobbidySpawningData {
+        internal bool Spawned;
+    }
+}

@@ -1,0 +1,5 @@
+namespace LorlaZa.ChompyChompChomp.Framework {
+    internal interface EntityList {
+        void Remove(EntityId entityId);
+    }
+}

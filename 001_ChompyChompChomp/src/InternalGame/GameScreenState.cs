@@ -1,0 +1,7 @@
+namespace LorlaZa.SandwichFramework.InternalGame {
+    internal enum GameScreenState {
+        TransitionOn,
+        Active,
+        TransitionOff,
+    }
+}

@@ -1,0 +1,10 @@
+namespace LorlaZa.ChompyChompChomp.MenuItems {
+    internal enum TransitionState {
+        Visible,
+        Hidden,
+        TransitionOnFromLeft,
+        TransitionOnFromRight,
+        TransitionOffLeft,
+        TransitionOffRight,
+    }
+}

@@ -1,0 +1,5 @@
+namespace LorlaZa.SandwichFramework {
+    internal interface ScreenTransition {
+        void Transition();
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorlaZa.ChompyChompChomp.Settings.Configuration {
+    internal enum DifficultySetting {
+        Easy,
+        Normal,
+        Hard,
+    }
+}

@@ -1,0 +1,6 @@
+namespace LorlaZa.ChompyChompChomp.Settings.Configuration {
+    internal enum GameModeSetting {
+        Evade,
+        Multiplayer
+    }
+}

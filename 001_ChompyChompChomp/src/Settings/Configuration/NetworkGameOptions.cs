@@ -1,0 +1,11 @@
+namespace LorlaZa.ChompyChompChomp.Settings.Configuration {
+    internal enum NetworkGameOptions {
+        Visibility,
+        GameMode,
+        SelectedLevel,
+        PointsOrTimeLimit,
+        PickUpSpeed,
+        Difficulty,
+        SpawnInvincible
+    }
+}

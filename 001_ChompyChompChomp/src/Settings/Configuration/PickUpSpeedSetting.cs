@@ -1,0 +1,8 @@
+namespace LorlaZa.ChompyChompChomp.Settings.Configuration {
+    internal enum PickUpSpeedSetting {
+        Off,
+        NotFrantic,
+        LessThanFrantic,
+        Frantic
+    }
+}

@@ -1,0 +1,7 @@
+namespace LorlaZa.ChompyChompChomp.Settings {
+    internal enum PlayerType {
+        Computer,
+        Local,
+        Remote,
+    }
+}

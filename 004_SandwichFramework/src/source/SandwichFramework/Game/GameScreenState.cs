@@ -1,0 +1,7 @@
+namespace LorlaZa.SandwichFramework.Game {
+    public enum GameScreenState {
+        TransitionOn,
+        Active,
+        TransitionOff
+    }
+}
