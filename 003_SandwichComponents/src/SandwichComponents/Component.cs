@@ -1,6 +1,6 @@
 namespace LorlaZa.SandwichComponents
 {
-  public abstract class Component<T> where T : struct
+  internal abstract class Component<T> where T : struct
   {
     #region Fields
 
@@ -32,7 +32,7 @@ namespace LorlaZa.SandwichComponents
 
     #region Methods (Public Virtual)
 
-    public virtual void Initialise()
+    internal virtual void Initialise()
     {
       numberOfItems = 0;
       data.Initialize();

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
-using LorlaZa.SandwichFramework.Game;
+using LorlaZa.SandwichFramework.InternalGame;
 using LorlaZa.SandwichFramework.Resources;
 
 namespace LorlaZa.SandwichFramework
 {
-    public abstract class SandwichGame
+    internal abstract class SandwichGame
     {
+        internal static readonly Platform Platform = new Platform();
+
         protected abstract Type CreateScreens(ScreenManager screens);
 
         public static void Run(SandwichGame sandwichGame)

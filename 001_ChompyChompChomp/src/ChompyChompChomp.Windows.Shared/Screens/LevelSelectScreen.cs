@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using LorlaZa.ChompyChompChomp.Levels;
 using LorlaZa.ChompyChompChomp.MenuItems;
 using LorlaZa.ChompyChompChomp.Settings;
+using Configuration = LorlaZa.ChompyChompChomp.Settings.Configuration;
 using LorlaZa.SandwichComponents.Entities;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Menu;

@@ -6,7 +6,6 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
     using SandwichComponents.Menu;
     using SandwichComponents.Text;
     using SandwichFramework;
-    using SandwichFramework.SandwichGame;
 
     /// <summary>
     /// A level select menu item.
@@ -196,7 +195,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
             }
 
             this.graphics.SetVisible(this.spriteId, true);
-            this.graphics.SetVisible(this.padlockId, Platform.TrialMode && !this.trial);
+            this.graphics.SetVisible(this.padlockId, SandwichGame.Platform.TrialMode && !this.trial);
             this.text.SetVisible(this.textId, true);
         }
 
@@ -206,7 +205,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
         /// <param name="elapsedTime">The elapsed time.</param>
         public void Update(float elapsedTime)
         {
-            if (Platform.TrialMode && !this.trial)
+            if (SandwichGame.Platform.TrialMode && !this.trial)
             {
                 if (this.transitionState == TransitionState.TransitionOffLeft || this.transitionState == TransitionState.TransitionOffRight)
                 {
@@ -265,7 +264,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
                         this.transitionProgress = -1f;
                         this.transitionState = TransitionState.Hidden;
                         this.graphics.SetVisible(this.spriteId, false);
-                        this.graphics.SetVisible(this.padlockId, Platform.TrialMode && !this.trial);
+                        this.graphics.SetVisible(this.padlockId, SandwichGame.Platform.TrialMode && !this.trial);
                         this.text.SetVisible(this.textId, false);
                     }
 
@@ -280,7 +279,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
                         this.transitionProgress = 1f;
                         this.transitionState = TransitionState.Hidden;
                         this.graphics.SetVisible(this.spriteId, false);
-                        this.graphics.SetVisible(this.padlockId, Platform.TrialMode && !this.trial);
+                        this.graphics.SetVisible(this.padlockId, SandwichGame.Platform.TrialMode && !this.trial);
                         this.text.SetVisible(this.textId, false);
                     }
 
@@ -296,7 +295,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
 
                 uint lightness;
 
-                if (Platform.TrialMode && !this.trial)
+                if (SandwichGame.Platform.TrialMode && !this.trial)
                 {
                     lightness = (uint)Math.Round(
                         MathHelper.Clamp((1f - Math.Abs(this.transitionProgress)) * 127f, 0f, this.maxColour));
@@ -315,7 +314,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
 
                 this.graphics.SetColour(this.spriteId, this.colour);
 
-                this.graphics.SetVisible(this.padlockId, Platform.TrialMode && !this.trial);
+                this.graphics.SetVisible(this.padlockId, SandwichGame.Platform.TrialMode && !this.trial);
                 
                 this.text.SetColour(this.textId, this.colour);
             }

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
 using LorlaZa.ChompyChompChomp.Settings;
+using Configuration = LorlaZa.ChompyChompChomp.Settings.Configuration;
 using LorlaZa.SandwichComponents.Entities;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.SpriteSheetAnimation;

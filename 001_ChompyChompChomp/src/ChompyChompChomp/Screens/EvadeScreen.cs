@@ -7,7 +7,6 @@ using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.ChompyChompChomp.Worlds.Evade;
 using LorlaZa.SandwichFramework;
 using LorlaZa.SandwichFramework.Resources;
-using LorlaZa.SandwichFramework.Collision;
 using LorlaZa.SandwichFramework.Input;
 using LorlaZa.SandwichFramework.Input.Pc;
 

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using LorlaZa.ChompyChompChomp.MenuItems;
 using LorlaZa.ChompyChompChomp.Settings;
+using Configuration = LorlaZa.ChompyChompChomp.Settings.Configuration;
 using LorlaZa.SandwichComponents.Entities;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Sound;
@@ -287,7 +288,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                                 }
                                 else
                                 {
-                                    if (settings.GameConfiguration.MultiplayerNetworkMode == Configuration.MultiplayerNetworkModeSetting.Standalone)
+                                    if (settings.GameConfiguration.MultiplayerNetworkMode == Configuration.MultiplayerNetworkModeSetting.Local)
                                     {
                                         i.Leave();
                                     }
@@ -415,7 +416,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             for (int i = 0; i < menuItems.Length; ++i)
             {
-                if (settings.GameConfiguration.MultiplayerNetworkMode == Configuration.MultiplayerNetworkModeSetting.Standalone)
+                if (settings.GameConfiguration.MultiplayerNetworkMode == Configuration.MultiplayerNetworkModeSetting.Local)
                 {
                     if (settings.PlayerSettings[i].InputDevice == null)
                     {
@@ -600,7 +601,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                     {
                         settings.WriteSettingsToFile();
                     }
-                    if (SandwichGame.Platform.TrialMode || (!settings.GameConfiguration.SeenHelpScreen && settings.GameConfiguration.MultiplayerNetworkMode == Configuration.MultiplayerNetworkModeSetting.Standalone))
+                    if (SandwichGame.Platform.TrialMode || (!settings.GameConfiguration.SeenHelpScreen && settings.GameConfiguration.MultiplayerNetworkMode == Configuration.MultiplayerNetworkModeSetting.Local))
                     {
                         trialHelp.Transition();
                     }

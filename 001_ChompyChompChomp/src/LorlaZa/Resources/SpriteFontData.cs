@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-namespace LorlaZa.PridaRex.Resources
+namespace LorlaZa.SandwichFramework.Resources
 {
 	/// <summary>
 	///   Represents a sprite font retrieved with ResourcePool, which is to be a font resource.

@@ -5,7 +5,7 @@ using LorlaZa.SandwichFramework.Resources;
 
 namespace LorlaZa.SandwichComponents.Graphics2D
 {
-  public sealed class Graphics2DComponent : Component<Graphics2DData>
+  internal sealed class Graphics2DComponent : Component<Graphics2DData>
   {
     #region Fields
 
@@ -30,6 +30,11 @@ namespace LorlaZa.SandwichComponents.Graphics2D
     #endregion
 
     #region Methods
+
+    public int Add(string texture, Vector2 spritePosition)
+    {
+      return Add(texture, spritePosition, 1.0f);
+    }
 
     public int Add(string texture, Vector2 spritePosition, float layerDepth)
     {

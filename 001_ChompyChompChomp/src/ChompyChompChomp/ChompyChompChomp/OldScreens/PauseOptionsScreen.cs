@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using LorlaZa.ChompyChompChomp.Settings;
+using LorlaZa.ChompyChompChomp.Settings.Configuration;
 using LorlaZa.SandwichComponents.Entities;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Menu;
@@ -216,7 +217,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             menuItems[2].CurrentOption = rumbleOptionsIndex = settings.RumbleSetting ? 1 : 0;
             menuItems[3].CurrentOption = targetHelperOptionsIndex = settings.TargetHelperSetting ? 1 : 0;
 
-            if (settings.GameConfiguration.GameMode == GameMode.Single)
+            if (settings.GameConfiguration.GameMode == GameModeSetting.Evade)
             {
                 menuItems[2].Deactivate();
                 menuItems[3].Deactivate();

@@ -1,13 +1,14 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
-using LorlaZa.ElsaRio.Graphics2D;
-using LorlaZa.ElsaRio.SpriteSheetAnimation;
-using LorlaZa.ElsaRio.Text;
+using LorlaZa.SandwichComponents.Graphics2D;
+using LorlaZa.SandwichComponents.SpriteSheetAnimation;
+using LorlaZa.SandwichComponents.Text;
 using LorlaZa.ChompyChompChomp.Settings;
-using LorlaZa.PridaRex;
-using LorlaZa.PridaRex.Input;
-using LorlaZa.PridaRex.Resources;
+using LorlaZa.ChompyChompChomp.Settings.Configuration;
+using LorlaZa.SandwichFramework;
+using LorlaZa.SandwichFramework.Input;
+using LorlaZa.SandwichFramework.Resources;
 using System.Collections.Generic;
 using System.Threading;
 namespace LorlaZa.ChompyChompChomp.Screens
@@ -235,7 +236,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 				}
 			}
 
-			if (settings.GameConfiguration.GameMode == GameMode.ComputerPlay)
+			if (settings.GameConfiguration.GameMode == GameModeSetting.Evade)
 			{
 				graphics.SetVisible(singlePlayerLoadingScreen, true);
 				graphics.SetVisible(multiplayerLoadingScreen, false);

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
-using LorlaZa.PridaRex.Input;
-using LorlaZa.PridaRex.Input.XBox;
+using LorlaZa.SandwichFramework.Input;
+using LorlaZa.SandwichFramework.Input.XBox;
 namespace LorlaZa.ChompyChompChomp.Settings
 {
 	/// <summary>

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.Net;
-using LorlaZa.ChompyChompChomp.Components.ArtificialIntelligence;
 using LorlaZa.ChompyChompChomp.Levels;
 using LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation;
 using LorlaZa.ChompyChompChomp.OldComponents.ChompySpawning;

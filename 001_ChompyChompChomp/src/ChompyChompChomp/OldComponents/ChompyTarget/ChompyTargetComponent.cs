@@ -5,7 +5,6 @@ using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.SandwichComponents;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Position2D;
-using LorlaZa.SandwichComponents.Rotation;
 using LorlaZa.SandwichComponents.Sound;
 using LorlaZa.SandwichComponents.SpriteSheetAnimation;
 using LorlaZa.SandwichFramework;

@@ -2,10 +2,8 @@ using LorlaZa.ChompyChompChomp.Framework;
 using LorlaZa.ChompyChompChomp.Components.Client.UserInterface;
 using LorlaZa.ChompyChompChomp.Components.Client.UserInterface.UserInterfaceWidgets;
 using LorlaZa.ChompyChompChomp.Components.Server.WaveController;
-using LorlaZa.ChompyChompChomp.Data.Strings;
 using Microsoft.Xna.Framework;
 using LorlaZa.SandwichFramework.Resources;
-using LorlaZa.ChompyChompChomp.Components.Client.UserInterface.UserInterfaceCommon;
 
 namespace LorlaZa.ChompyChompChomp.Components.Client.WaveEnd
 {

@@ -3,7 +3,6 @@ using LorlaZa.SandwichComponents;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Position2D;
 using LorlaZa.SandwichComponents.Text;
-using LorlaZa.SandwichManagement;
 
 namespace LorlaZa.ChompyChompChomp.OldComponents.FloatyStuff
 {

@@ -1,8 +1,6 @@
-using LorlaZa.SandwichFramework.Collision;
 using LorlaZa.ChompyChompChomp.Framework;
 using LorlaZa.ChompyChompChomp.Components.Client.Animation;
 using LorlaZa.ChompyChompChomp.Components.Client.Graphics;
-using LorlaZa.ChompyChompChomp.Components.Client.Particle;
 
 namespace LorlaZa.ChompyChompChomp.Components.Entity.PickUp
 {

@@ -1,5 +1,4 @@
 using LorlaZa.ChompyChompChomp.Framework;
-using LorlaZa.SandwichComponents.Input;
 using LorlaZa.ChompyChompChomp.Components.Server.MovementController;
 using LorlaZa.ChompyChompChomp.Components.Server.Timer;
 using LorlaZa.ChompyChompChomp.Components.Server.WaveController;

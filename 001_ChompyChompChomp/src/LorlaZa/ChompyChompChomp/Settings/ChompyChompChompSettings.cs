@@ -164,7 +164,7 @@ namespace LorlaZa.ChompyChompChomp.Settings
 
             GameConfiguration.MultiplayerGameMode = multiplayerGameMode;
 
-            if (multiplayerGameMode == MultiplayerGameModeSetting.Countdown)
+            if (multiplayerGameMode == MultiplayerGameModeSetting.TimeLimit)
                 GameConfiguration.TimeLimit = TimeLimits[sessionProperties[3].Value];
             else
                 GameConfiguration.PointsLimit = PointsLimits[sessionProperties[3].Value];

@@ -111,7 +111,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
 
         internal void Initialise(PlayerSettings playerSettings, int[] chompedStats)
         {
-            if(playerSettings.PlayerType == PlayerType.Ai)
+            if(playerSettings.PlayerType == PlayerType.Computer)
             {
                 this.text.SetText(this.playerName, this.settings.DifficultyText[(int)(this.settings.GameConfiguration.Difficulty)]);
                 this.text.Append(this.playerName, " ");

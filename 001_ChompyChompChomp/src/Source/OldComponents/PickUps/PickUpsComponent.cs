@@ -199,7 +199,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps
                 pickUp.Initialise();
             }
 
-            if (this.settings.GameConfiguration.PickUpSpeed == PickUpSpeedSetting.Manual)
+            if (this.settings.GameConfiguration.PickUpSpeed == PickUpSpeedSetting.Off)
             {
                 minimumTimeBetweenPickUps = 1500F;
                 maximumTimeBetweenPickUps = 1500F;
@@ -495,7 +495,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps
 
         internal void SpawnPickUps(float elapsedTime)
         {
-            if (this.settings.GameConfiguration.PickUpSpeed != PickUpSpeedSetting.Manual)
+            if (this.settings.GameConfiguration.PickUpSpeed != PickUpSpeedSetting.Off)
             {
                 this.timeSinceLastPickUp += elapsedTime;
                 while (this.timeSinceLastPickUp > this.timeOfNextPickUp)

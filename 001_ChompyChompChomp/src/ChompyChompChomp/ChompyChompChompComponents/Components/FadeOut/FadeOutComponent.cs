@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using LorlaZa.ChompyChompChomp.Components.Client.Animation;
 using LorlaZa.ChompyChompChomp.Components.Client.Graphics;
 using LorlaZa.ChompyChompChomp.Framework;
-using LorlaZa.PridaRex.Resources;
+using LorlaZa.SandwichFramework.Resources;
 namespace LorlaZa.ChompyChompChomp.Components.Client.FadeOut
 {
     /// <summary>

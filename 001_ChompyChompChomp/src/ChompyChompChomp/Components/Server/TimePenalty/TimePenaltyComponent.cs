@@ -1,5 +1,4 @@
 using LorlaZa.ChompyChompChomp.Components.Client.Animation;
-using LorlaZa.ChompyChompChomp.Components.Client.ChompyMessage;
 using LorlaZa.ChompyChompChomp.Components.Client.Graphics;
 using LorlaZa.ChompyChompChomp.Components.Server.Player;
 using LorlaZa.ChompyChompChomp.Components.Server.Timer;

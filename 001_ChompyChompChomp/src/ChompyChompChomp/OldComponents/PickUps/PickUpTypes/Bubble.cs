@@ -223,7 +223,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps.PickUpTypes
                                 if (!settings.NetworkManager.InSession
                                     || settings.PlayerSettings[playerId].PlayerType == PlayerType.Local
                                     || (settings.NetworkManager.Session.IsHost
-                                        && settings.PlayerSettings[playerId].PlayerType == PlayerType.RemoteSlave))
+                                        && settings.PlayerSettings[playerId].PlayerType == PlayerType.Remote))
                                 {
                                     bool alreadyInBubble = true;
 
@@ -347,7 +347,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps.PickUpTypes
                             if (!settings.NetworkManager.InSession
                                 || settings.PlayerSettings[bubblePlayerAffected[i]].PlayerType == PlayerType.Local
                                 || (settings.NetworkManager.Session.IsHost
-                                    && settings.PlayerSettings[bubblePlayerAffected[i]].PlayerType == PlayerType.RemoteSlave))
+                                    && settings.PlayerSettings[bubblePlayerAffected[i]].PlayerType == PlayerType.Remote))
                             {
                                 int playerPositionId = data[bubblePlayerAffected[i]].PositionId;
 

@@ -1,9 +1,4 @@
-using LorlaZa.ChompyChompChomp.Events;
 using LorlaZa.ChompyChompChomp.Framework;
-using LorlaZa.ChompyChompChomp.Messages;
-using LorlaZa.ChompyChompChomp.Translators;
-using LorlaZa.SandwichFramework.Core;
-using LorlaZa.SandwichFramework.Network;
 
 namespace LorlaZa.ChompyChompChomp.Components.Server.WaveEndTrigger
 {
