@@ -321,20 +321,20 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 		protected override void Update(float elapsedTime)
 		{
 			int status;
-			Position position;
-			Chomping chomping;
-			PickUpPickerUpperData pickUp;
-			Velocity velocity;
+			DataItem<Position> position;
+			DataItem<Chomping> chomping;
+			DataItem<PickUpPickerUpperData> pickUp;
+			DataItem<Velocity> velocity;
 			bool hasVelocity;
-			Direction direction;
+			DataItem<Direction> direction;
 			int directionIndex;
-			Points points;
+			DataItem<Points> points;
 			int recentPointsChange;
 			Points.PointsType recentPointsType;
-			PoisonEffectData poisonEffect;
+			DataItem<PoisonEffectData> poisonEffect;
 			float g;
-			InvincibilityData invincibility;
-			AttractRepelData attractRepel;
+			DataItem<InvincibilityData> invincibility;
+			DataItem<AttractRepelData> attractRepel;
 			foreach (var chompy in data)
 			{
 				settings.PlayerSettings[chompy.Data.ScoreIndex].Score = world.GameData.Get<Points>(chompy.Data.EntityId).Data.Score;
@@ -393,7 +393,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 
 					direction = world.GameData.Get<Direction>(chompy.Data.EntityId);
 
-					directionIndex = (int)Math.Round(((float)Math.Atan2(-direction.Data.Direction.X, -direction.Data.Direction.Y) + MathHelper.Pi) / MathHelper.PiOver8) % 16;
+					directionIndex = (int)Math.Round(((float)Math.Atan2(-direction.Data.Direction.X, -direction.Data.Direction.Y) + MathHelper.Pi) / (MathHelper.Pi / 8)) % 16;
 
 					chompy.Data.Graphics.Texture = resourcePool.Get<TextureData>(Textures[chompy.Data.Colour][status][directionIndex]).Texture;
 					chompy.Data.Animation.Animation = Animations[chompy.Data.Colour][status][directionIndex];
