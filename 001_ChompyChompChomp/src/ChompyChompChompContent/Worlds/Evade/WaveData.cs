@@ -20,5 +20,14 @@ namespace LorlaZa.ChompyChompChomp.Worlds.Evade
          TimeBonus = timeBonus;
          Level = level;
       }
+
+      /// <summary>
+      /// A wave as the world's wave tables give it. The last two values are not kept: nothing reads a chase or evade distance
+      /// from a wave.
+      /// </summary>
+      internal WaveData(Level level, float meanderSpeed, int chaseSpeed, int evadeSpeed, int goldenBlobbidy, int timeBonus,
+                        float chaseDistance, float evadeDistance)
+         : this(chaseSpeed, evadeSpeed, goldenBlobbidy, meanderSpeed, timeBonus, level)
+      {}
    }
 }

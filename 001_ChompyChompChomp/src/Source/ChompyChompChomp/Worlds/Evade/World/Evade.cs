@@ -19,7 +19,6 @@ using LorlaZa.ChompyChompChomp.Components.Server.Points;
 using LorlaZa.ChompyChompChomp.Components.Server.Timer;
 using LorlaZa.ChompyChompChomp.Components.Server.WaveController;
 using LorlaZa.ChompyChompChomp.Framework;
-using LorlaZa.ChompyChompChomp.Levels;
 using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.ChompyChompChomp.Worlds.Evade.Levels;
 using LorlaZa.SandwichComponents.Sound;
