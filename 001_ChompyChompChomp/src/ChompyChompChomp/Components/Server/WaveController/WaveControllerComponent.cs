@@ -149,7 +149,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.WaveController {
 							item.Data.CurrentWaveData = item.Data.WaveData[item.Data.NextRound];
 							item.Data.NextRound += 1;
 							if( item.Data.NextRound == item.Data.WaveData.Length ) {
-								item.Data.NextRound -= 16;
+								item.Data.NextRound -= item.Data.WaveData.Length;
 								item.Data.PerfectRoundsNeededForBonus += 1;
 							}
 							item.Data.BonusRound = false;
