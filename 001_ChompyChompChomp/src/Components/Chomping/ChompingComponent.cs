@@ -1,19 +1,20 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Net;
-using LorlaZa.ChompyChompChomp.Components.ChompyAnimation;
-using LorlaZa.ChompyChompChomp.Components.ChompySpawning;
-using LorlaZa.ChompyChompChomp.Components.ChompyTarget;
-using LorlaZa.ChompyChompChomp.Components.ControllerVibration;
-using LorlaZa.ChompyChompChomp.Components.PickUps;
-using LorlaZa.ChompyChompChomp.Components.Scoring;
-using LorlaZa.ChompyChompChomp.Components.Splats;
-using LorlaZa.ChompyChompChomp.EntityFactories;
+using LorlaZa.ChompyChompChomp.OldComponents.Chompy;
+using LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation;
+using LorlaZa.ChompyChompChomp.OldComponents.ChompySpawning;
+using LorlaZa.ChompyChompChomp.OldComponents.ChompyTarget;
+using LorlaZa.ChompyChompChomp.OldComponents.ControllerVibration;
+using LorlaZa.ChompyChompChomp.OldComponents.Network;
+using LorlaZa.ChompyChompChomp.OldComponents.PickUps;
+using LorlaZa.ChompyChompChomp.OldComponents.Scoring;
+using LorlaZa.ChompyChompChomp.OldComponents.Splats;
 using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.SandwichComponents;
 using LorlaZa.SandwichComponents.Sound;
 
-namespace LorlaZa.ChompyChompChomp.Components.Chomping
+namespace LorlaZa.ChompyChompChomp.OldComponents.Chomping
 {
     internal struct ChompingData
     {
@@ -72,7 +73,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Chomping
             targetLookUp = new Dictionary<int, int>();
         }
 
-        public override void Initialise ()
+        internal override void Initialise ()
         {
             base.Initialise();
 
@@ -129,13 +130,13 @@ namespace LorlaZa.ChompyChompChomp.Components.Chomping
                 }
 
                 // Can it eat it?
-                if (targetData.DistanceToTargetSquared < ChompyFactory.CollisionRadiusSquared || targetData.DistanceToTargetSquared < ChompyFactory.ChompDistanceSquared && targetData.ChompyIsFacingTarget == true)
+                if (targetData.DistanceToTargetSquared < MultiplayerChompy.CollisionRadiusSquared || targetData.DistanceToTargetSquared < MultiplayerChompy.ChompDistanceSquared && targetData.ChompyIsFacingTarget == true)
                 {
                     int spawnPoint = chompySpawning.CalculateSpawnPoint(chompingData[target].ChompySpawningId);
 
                     if (settings.NetworkManager.InSession == true)
                     {
-                        settings.NetworkManager.PacketWriter.Write((Byte)NetworkMessage.Chomped);
+                        settings.NetworkManager.PacketWriter.Write((Byte)NetworkPacketType.Chomped);
                         settings.NetworkManager.PacketWriter.Write((Byte)index);
                         settings.NetworkManager.PacketWriter.Write((Byte)target);
                         settings.NetworkManager.PacketWriter.Write((Int16)spawnPoint);
