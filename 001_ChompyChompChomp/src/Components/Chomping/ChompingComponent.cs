@@ -6,7 +6,6 @@ using LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation;
 using LorlaZa.ChompyChompChomp.OldComponents.ChompySpawning;
 using LorlaZa.ChompyChompChomp.OldComponents.ChompyTarget;
 using LorlaZa.ChompyChompChomp.OldComponents.ControllerVibration;
-using LorlaZa.ChompyChompChomp.OldComponents.Network;
 using LorlaZa.ChompyChompChomp.OldComponents.PickUps;
 using LorlaZa.ChompyChompChomp.OldComponents.Scoring;
 using LorlaZa.ChompyChompChomp.OldComponents.Splats;

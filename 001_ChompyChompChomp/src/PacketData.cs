@@ -1,0 +1,5 @@
+namespace LorlaZa.ChompyChompChomp {
+    internal enum PacketData : byte {
+        BubbleAffectedPlayer = PacketType.InBubble
+    }
+}

@@ -1,0 +1,5 @@
+namespace LorlaZa.ChompyChompChomp {
+    internal enum PacketDataFlag : byte {
+        PickUp = PacketType.ActivatePickUp
+    }
+}
