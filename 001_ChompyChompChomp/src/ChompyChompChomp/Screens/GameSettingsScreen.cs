@@ -297,8 +297,8 @@ namespace LorlaZa.ChompyChompChomp.Screens
                 new MenuComponent(sound, pickUpMenuItems[1]),
                 new MenuComponent(sound, pickUpMenuItems[2]),
             };
-            pickUpMenuItems[1][pickUpMenus[1].SelectedItem].Deselect();
-            pickUpMenuItems[2][pickUpMenus[2].SelectedItem].Deselect();
+            pickUpMenuItems[1][pickUpMenus[1].SelectedItem].Deselect(0);
+            pickUpMenuItems[2][pickUpMenus[2].SelectedItem].Deselect(0);
 
             #endregion Pick Ups
 
@@ -402,7 +402,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                         demoTimeout = 0f;
                         //Deselect the current pick up.
                         int currentPickUp = pickUpMenus[currentPickUpMenu].SelectedItem;
-                        pickUpMenuItems[currentPickUpMenu][currentPickUp].Deselect();
+                        pickUpMenuItems[currentPickUpMenu][currentPickUp].Deselect(1);
                         //Change to the left
                         currentPickUpMenu = (currentPickUpMenu + pickUpMenus.Length - 1) % pickUpMenus.Length;
                         //Select that pick up in the new menu.
@@ -414,7 +414,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                         demoTimeout = 0f;
                         //Deselect the current pick up.
                         int currentPickUp = pickUpMenus[currentPickUpMenu].SelectedItem;
-                        pickUpMenuItems[currentPickUpMenu][currentPickUp].Deselect();
+                        pickUpMenuItems[currentPickUpMenu][currentPickUp].Deselect(-1);
                         //Change to the right
                         currentPickUpMenu = (currentPickUpMenu + 1) % pickUpMenus.Length;
                         //Select that pick up in the new menu.
@@ -641,21 +641,21 @@ namespace LorlaZa.ChompyChompChomp.Screens
             {
                 foreach (var pickUp in pickUpMenu)
                 {
-                    pickUp.Deselect();
+                    pickUp.Deselect(0);
                 }
             }
             if (changingPickUps)
             {
                 //Deactivate the main menu
                 currentPickUpMenu = 0;
-                menuItems[menu.SelectedItem].Deselect();
+                menuItems[menu.SelectedItem].Deselect(0);
                 //Set the first pick up on the first menu to selected, since the main menu is coming in on that one
                 pickUpMenus[0].SelectedItem = 0;
             }
             else
             {
                 //Reactivate the main menu
-                menuItems[menu.SelectedItem].Select();
+                menuItems[menu.SelectedItem].Select(0);
             }
         }
 
