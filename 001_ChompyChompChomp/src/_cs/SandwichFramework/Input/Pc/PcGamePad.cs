@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using SlimDX.DirectInput;
+using Joystick = SlimDX.DirectInput.Joystick;
+using JoystickState = SlimDX.DirectInput.JoystickState;
 
 namespace LorlaZa.SandwichFramework.Input.Pc
 {
