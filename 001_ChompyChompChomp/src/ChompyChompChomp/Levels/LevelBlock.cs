@@ -24,5 +24,10 @@ namespace LorlaZa.ChompyChompChomp.Levels
             Left = topLeft.X;
             Right = bottomRight.X;
         }
+
+        internal LevelBlock(Vector2[] levelCoordinates, int topLeft, int bottomRight)
+            : this(levelCoordinates[topLeft], levelCoordinates[bottomRight])
+        {
+        }
     }
 }

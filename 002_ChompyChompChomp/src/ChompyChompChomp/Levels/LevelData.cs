@@ -6,7 +6,7 @@ namespace LorlaZa.ChompyChompChomp.Levels {
 	/// <summary>
 	/// This is the loaded level to be used per frame.
 	/// </summary>
-	public sealed class LevelData : Resource {
+	sealed class LevelData : Resource {
 		/// <summary>
 		/// This is how the game spaces out the blocks.
 		/// </summary>
@@ -62,6 +62,11 @@ namespace LorlaZa.ChompyChompChomp.Levels {
 		public string ForegroundTexture;
 
 		/// <summary>
+		/// The hat the chompies wear in this level (Textures/Players/{Hat}/...).
+		/// </summary>
+		public string Hat;
+
+		/// <summary>
 		/// Contains the level blocks that are loaded in with the resource.
 		/// </summary>
 		public LevelBlock[] LevelBlocks;
@@ -93,7 +98,7 @@ namespace LorlaZa.ChompyChompChomp.Levels {
 		/// </summary>
 		/// <param name="name">The name of the resource, where it is located.</param>
 		/// <param name="contentManager">The content manager to load from.</param>
-		public override void Load(string name, ResourceContentManager contentManager) {
+		internal override void Load(string name, ResourceContentManager contentManager) {
 			using (BinaryReader br = new BinaryReader(new MemoryStream(contentManager.Load<byte[]>(name)))) {
 				BackgroundTexture = br.ReadString(); // well set the textures back
 				ForegroundTexture = br.ReadString();
@@ -119,14 +124,16 @@ namespace LorlaZa.ChompyChompChomp.Levels {
 				for (int i = 0; i < SpawnPoints.Length; i++) {
 					SpawnPoints[i] = br.ReadInt32();
 				}
+
+				Hat = br.ReadString(); // the hat is stored last
 			}
 		}
 
 		/// <summary>
 		/// This method unloads resources.
 		/// </summary>
-		public override void Unload() {
-			BackgroundTexture = ForegroundTexture = null;
+		internal override void Unload() {
+			BackgroundTexture = ForegroundTexture = Hat = null;
 			LevelBlocks = null;
 			NavigationPoints = null;
 			PickUpPoints = SpawnPoints = null;
