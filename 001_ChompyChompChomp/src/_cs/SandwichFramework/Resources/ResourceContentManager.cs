@@ -27,7 +27,7 @@ namespace LorlaZa.SandwichFramework.Resources
 
 		protected override Stream OpenStream(string resourceName)
 		{
-			int size = resources[resourceNameLookup[resourceName]];
+			int size = resources[resourceNameLookup[resourceName.Replace('/', '\\')]];
 			reader.Read(buffer, 0, size);
 			return new MemoryStream(buffer, 0, size, false, false);
 		}
