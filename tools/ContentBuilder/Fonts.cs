@@ -12,6 +12,31 @@ namespace ContentBuilder
     {
         internal byte[] Index;
         internal byte[] Xnb;
+
+        /// <summary>
+        /// Where the glyph texels (white, premultiplied, four bytes each) start in the XNB, and how many bytes they take.
+        /// </summary>
+        internal int TexelStart;
+        internal int TexelLength;
+
+        /// <summary>
+        /// The XNB with its glyphs drawn in a colour instead of white, as the font's name says (MenuFontDark, Red...).
+        /// </summary>
+        /// <param name="colour">The colour as RRGGBB.</param>
+        internal byte[] Tinted(string colour)
+        {
+            byte[] xnb = (byte[])this.Xnb.Clone();
+            int rgb = int.Parse(colour, System.Globalization.NumberStyles.HexNumber);
+            for (int i = this.TexelStart; i < this.TexelStart + this.TexelLength; i += 4)
+            {
+                for (int channel = 0; channel < 3; channel++)
+                {
+                    xnb[i + channel] = (byte)(xnb[i + channel] * ((rgb >> (16 - 8 * channel)) & 0xFF) / 255);
+                }
+            }
+
+            return xnb;
+        }
     }
 
     /// <summary>
@@ -97,7 +122,10 @@ namespace ContentBuilder
                 reader.Read7BitEncodedInt();
                 reader.ReadBytes(12);
                 int levels = reader.ReadInt32();
-                for (int level = 0; level < levels; level++)
+                int texelLength = reader.ReadInt32();
+                int texelStart = (int)reader.BaseStream.Position;
+                reader.ReadBytes(texelLength);
+                for (int level = 1; level < levels; level++)
                 {
                     reader.ReadBytes(reader.ReadInt32());
                 }
@@ -133,7 +161,7 @@ namespace ContentBuilder
                 }
 
                 writer.Flush();
-                return new Font { Index = stream.ToArray(), Xnb = xnb };
+                return new Font { Index = stream.ToArray(), Xnb = xnb, TexelStart = texelStart, TexelLength = texelLength };
             }
         }
 

@@ -20,6 +20,11 @@ namespace ContentBuilder
         /// The size of a font entry, whose index and XNB come from the built font; 0 for other entries.
         /// </summary>
         internal int FontSize;
+
+        /// <summary>
+        /// The colour of a font entry's glyphs as RRGGBB; null for white.
+        /// </summary>
+        internal string FontColour;
     }
 
     /// <summary>
@@ -113,7 +118,8 @@ namespace ContentBuilder
                         yield return Texture(names[i], int.Parse(size[0]), int.Parse(size[1]));
                         break;
                     case "font":
-                        yield return new Entry { Name = names[i], Type = SpriteFontData, FontSize = int.Parse(words[2]) };
+                        string colour = words.Length > 3 ? words[3 + i % (words.Length - 3)] : null;
+                        yield return new Entry { Name = names[i], Type = SpriteFontData, FontSize = int.Parse(words[2]), FontColour = colour };
                         break;
                     case "sound":
                         yield return new Entry { Name = names[i], Type = SoundEffectData, Index = new byte[0], Xnb = Sound };

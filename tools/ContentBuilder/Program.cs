@@ -50,7 +50,7 @@ namespace ContentBuilder
                 foreach (Entry entry in fontEntries)
                 {
                     entry.Index = fonts[entry.FontSize].Index;
-                    entry.Xnb = fonts[entry.FontSize].Xnb;
+                    entry.Xnb = entry.FontColour == null ? fonts[entry.FontSize].Xnb : fonts[entry.FontSize].Tinted(entry.FontColour);
                 }
 
                 foreach (KeyValuePair<string, List<List<Entry>>> pak in paks)

@@ -25,9 +25,9 @@ namespace ContentBuilder
         private const byte Lz4 = 0x40;
 
         /// <summary>
-        /// The colour of every texel: white at 40%, premultiplied (R, G, B, A).
+        /// The colour of every texel: slate blue at 50%, premultiplied (R, G, B, A), so boxes show on the white the game clears to.
         /// </summary>
-        private static readonly byte[] Fill = { 102, 102, 102, 102 };
+        private static readonly byte[] Fill = { 15, 20, 30, 128 };
 
         /// <summary>
         /// Writes a blank texture: one mip level of the fill colour (SurfaceFormat.Color), LZ4-compressed. The content is the
