@@ -409,7 +409,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 					recentPointsType = points.Data.RecentPointsTypes[chompy.Data.RecentPointsIndex];
 					if (recentPointsType != Points.PointsType.MultiplierBonus)
 					{
-						if (recentPointsType == Points.PointsType.Cupcake)
+						if (recentPointsType == Points.PointsType.PickedUpMultiplier)
 						{
 							world.Entity.Get<FloatyTextEntity>().Create(chompy.Data.EntityId, MultiplierStrings[recentPointsChange], recentPointsChange);
 						}
