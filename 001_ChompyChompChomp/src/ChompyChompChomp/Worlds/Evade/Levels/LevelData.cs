@@ -74,7 +74,7 @@ namespace LorlaZa.ChompyChompChomp.Worlds.Evade.Levels
         {
             return Create(CornerBlocks,
                           new[] { Walk(3, OuterPath, 0), Walk(4, OuterPath, 1), Walk(3, OuterPath, 2), Walk(4, OuterPath, 3), Walk(4, InnerPath, 0), Walk(3, InnerPath, 2) },
-                          new[] { new PickUpData(PickUpsComponent.PickUpType.SpeedBoost, LevelCoordinates[Centre(10, 9)], 3f, 8f),
+                          new[] { new PickUpData(PickUpsComponent.PickUpType.Multiplier, LevelCoordinates[Centre(10, 9)], 3f, 8f),
                                   new PickUpData(PickUpsComponent.PickUpType.TimeBonus, LevelCoordinates[Centre(2, 10)], 6f, 8f) });
         }
 
