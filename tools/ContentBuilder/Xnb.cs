@@ -25,9 +25,9 @@ namespace ContentBuilder
         private const byte Lz4 = 0x40;
 
         /// <summary>
-        /// The colour of every texel: slate blue at 50%, premultiplied (R, G, B, A), so boxes show on the white the game clears to.
+        /// The colour of every texel: slate grey at 35%, premultiplied (R, G, B, A): boxes show on the white the game clears to, and stacked ones stay lighter than dark text.
         /// </summary>
-        private static readonly byte[] Fill = { 15, 20, 30, 128 };
+        private static readonly byte[] Fill = { 38, 42, 49, 89 };
 
         /// <summary>
         /// Writes a blank texture: one mip level of the fill colour (SurfaceFormat.Color), LZ4-compressed. The content is the
