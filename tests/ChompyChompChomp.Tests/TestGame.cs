@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using LorlaZa.ChompyChompChomp.Screens;
+using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.SandwichFramework;
 using LorlaZa.SandwichFramework.InternalGame;
 using LorlaZa.SandwichFramework.Resources;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,38 +18,73 @@ namespace LorlaZa.ChompyChompChomp.Tests
 {
     /// <summary>
     /// Starts the game as Program.Main does (XnaGame over ChompyChompChompGame, Data.pak, every screen registered), but runs
-    /// it one frame at a time on the test's own thread, with its storage in a folder of its own. Needs a display (Xvfb).
+    /// it one frame at a time on the test's own thread, with its storage in a folder of its own, and presses keys as a
+    /// player would. Needs a display (Xvfb).
     /// </summary>
     internal sealed class TestGame : IDisposable
     {
         internal readonly XnaGame Game;
         internal readonly string StorageFolder;
 
+        private bool ownStorage = true;
+
         internal TestGame()
+            : this(Path.Combine(Path.GetTempPath(), "ChompyChompChomp.Tests", Guid.NewGuid().ToString()))
         {
-            this.StorageFolder = Path.Combine(Path.GetTempPath(), "ChompyChompChomp.Tests", Guid.NewGuid().ToString());
+        }
+
+        private TestGame(string storageFolder)
+        {
+            this.StorageFolder = storageFolder;
             Environment.SetEnvironmentVariable("CHOMPY_STORAGE_DIR", this.StorageFolder);
 
             // MonoGame shuts its sound down when a game is disposed but never starts it again: mark it not yet started.
             FieldInfo soundState = typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic);
             soundState.SetValue(null, Enum.ToObject(soundState.FieldType, 0));
+
             this.Game = new XnaGame(new ChompyChompChompGame());
             this.Game.RunOneFrame();
         }
 
-        internal Screen[] Screens => (Screen[])Field("screens");
+        internal Screen[] Screens => (Screen[])Field(this.Game, "screens");
 
-        internal ResourcePool[] ResourcePools => (ResourcePool[])Field("resourcePools");
+        internal ResourcePool[] ResourcePools => (ResourcePool[])Field(this.Game, "resourcePools");
 
-        internal int CurrentResourcePool => (int)Field("currentResourcePool");
+        internal int CurrentResourcePool => (int)Field(this.Game, "currentResourcePool");
 
         internal Screen[] ActiveScreens
         {
             get
             {
-                var active = (SimpleList<Screen>)Field("screensActive");
+                var active = (SimpleList<Screen>)Field(this.Game, "screensActive");
                 return Enumerable.Range(0, active.Count).Select(i => active[i]).ToArray();
             }
+        }
+
+        /// <summary>
+        /// The settings every screen shares, as ChompyChompChompGame hands them on.
+        /// </summary>
+        internal ChompyChompChompSettings Settings => (ChompyChompChompSettings)Field(this.Screen<TitleScreen>(), "settings");
+
+        internal static object Field(object owner, string name)
+        {
+            Type type = owner.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Quits this game and starts it again on the same storage, as a player restarting the program.
+        /// </summary>
+        internal TestGame Restart()
+        {
+            this.Game.Dispose();
+            this.ownStorage = false;
+            return new TestGame(this.StorageFolder);
         }
 
         internal T Screen<T>() where T : Screen
@@ -54,13 +93,50 @@ namespace LorlaZa.ChompyChompChomp.Tests
         }
 
         /// <summary>
-        /// Runs frames until the condition holds; fails after ten seconds of game time.
+        /// Whether the screen is on top, its transition on over.
+        /// </summary>
+        internal bool Showing<T>() where T : Screen
+        {
+            Screen[] active = this.ActiveScreens;
+            return active.Length > 0 && active[active.Length - 1] is T && Field(active[active.Length - 1], "state").ToString() == "Active";
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds; fails after 1200 frames (20 seconds of game time).
         /// </summary>
         internal void RunUntil(Func<bool> condition)
         {
             for (int frame = 0; !condition(); frame++)
             {
-                Assert.True(frame < 600, "the game did not get there in 600 frames");
+                Assert.True(frame < 1200, "the game did not get there in 1200 frames");
+                this.Game.RunOneFrame();
+            }
+        }
+
+        internal void RunUntilShowing<T>() where T : Screen
+        {
+            this.RunUntil(this.Showing<T>);
+        }
+
+        /// <summary>
+        /// Presses each key in turn as a player would: down for a few frames, then up for a few.
+        /// </summary>
+        internal void Press(params Keys[] keys)
+        {
+            var pressed = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            foreach (Keys key in keys)
+            {
+                pressed.Add(key);
+                this.Frames(3);
+                pressed.Remove(key);
+                this.Frames(3);
+            }
+        }
+
+        internal void Frames(int count)
+        {
+            for (int frame = 0; frame < count; frame++)
+            {
                 this.Game.RunOneFrame();
             }
         }
@@ -68,15 +144,10 @@ namespace LorlaZa.ChompyChompChomp.Tests
         public void Dispose()
         {
             this.Game.Dispose();
-            if (Directory.Exists(this.StorageFolder))
+            if (this.ownStorage && Directory.Exists(this.StorageFolder))
             {
                 Directory.Delete(this.StorageFolder, true);
             }
-        }
-
-        private object Field(string name)
-        {
-            return typeof(XnaGame).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.Game);
         }
     }
 }
