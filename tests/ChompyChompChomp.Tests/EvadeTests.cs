@@ -5,9 +5,7 @@ using System.Linq;
 using System.Reflection;
 using LorlaZa.ChompyChompChomp.Components.Server.BlobbidyCount;
 using LorlaZa.ChompyChompChomp.Components.Server.ChompingTarget;
-using LorlaZa.ChompyChompChomp.Components.Server.ChompingTargetChange;
 using LorlaZa.ChompyChompChomp.Components.Server.ChompingVictim;
-using LorlaZa.ChompyChompChomp.Components.Server.ChompingVictimTypeChange;
 using LorlaZa.ChompyChompChomp.Components.Server.HumanController;
 using LorlaZa.ChompyChompChomp.Components.Server.Invincibility;
 using LorlaZa.ChompyChompChomp.Components.Server.PickUps;
@@ -38,35 +36,42 @@ namespace LorlaZa.ChompyChompChomp.Tests
         // Jobs
 
         [Fact]
-        public void TheMainMenusArcadeItemOpensTheModeSelectWhoseItemsOpenTheJoinScreensAndTheLeaderboards()
+        public void TheArcadeModeSelectOpensTheJoinScreensAndTheLeaderboardsAndGoesBackToTheMainMenu()
         {
             using (var game = new TestGame())
             {
-                StartAtTitle(game);
-                Screen modeSelect = game.Screen<ArcadeModeSelectScreen>();
-                Take(game, game.Screen<MainMenuScreen>(), "localMultiplayer", modeSelect); // item 1, drawn as "Online Battle"
-                foreach ((string item, Screen screen) in new (string, Screen)[] { ("onePlayer", game.Screen<ArcadeSinglePlayerSelectScreen>()), ("twoPlayer", game.Screen<ArcadeCoOpSelectScreen>()), ("leaderboard", game.Screen<MenuLeaderboardScreen>()) })
+                ToModeSelect(game);
+                foreach (Type screen in new[] { typeof(ArcadeSinglePlayerSelectScreen), typeof(ArcadeCoOpSelectScreen), typeof(MenuLeaderboardScreen) })
                 {
-                    Take(game, modeSelect, item, screen);
-                    Take(game, screen, "back", modeSelect);
+                    game.Press(Keys.Enter);
+                    game.RunUntil(() => game.ActiveScreens.Last().GetType() == screen && game.Showing<Screen>());
+                    game.Press(Keys.Escape);
+                    game.RunUntilShowing<ArcadeModeSelectScreen>();
+                    game.Press(Keys.Down);
                 }
 
-                Take(game, modeSelect, "back", game.Screen<MainMenuScreen>());
+                game.Press(Keys.Escape);
+                game.RunUntilShowing<MainMenuScreen>();
             }
         }
 
         [Fact]
-        public void CoOpStartsAChompyForEachPlayerOnTheKeyboardItJoinedWithHuntedByItsOwnQueen()
+        public void CoOpJoinsAChompyForEachKeyboardThatSteersOnlyItAndIsHuntedByItsOwnQueen()
         {
-            using (var arcade = new Arcade(2))
+            using (var arcade = new Arcade(Keys.OemPeriod, Keys.V) { Invincible = true })
             {
                 arcade.StartWave();
+                Keys[] inwards = { Keys.Right, Keys.A }; // from the spawn points at the left and right edges
                 for (int i = 0; i < 2; i++)
                 {
-                    EntityId chompy = arcade.Player(i);
+                    EntityId chompy = arcade.Player(i), other = arcade.Player(1 - i);
                     Assert.Same(Screen.ScreenInput.GetDevice(i + 1), arcade.Data.Get<HumanControllerData>(chompy).Data.Input);
-                    Assert.Equal(Coordinates.LevelCoordinates[arcade.Level.SpawnPoints[i]], arcade.Position(chompy));
                     Assert.Single(arcade.All<QueenBlobbidyControllerData>(), queen => queen.Data.PlayerEntityId == chompy);
+                    arcade.Step(60); // till both stand still
+                    (Vector2 position, Vector2 otherPosition) = (arcade.Position(chompy), arcade.Position(other));
+                    arcade.Hold(inwards[i], 20);
+                    Assert.InRange(Math.Abs(arcade.Position(chompy).X - position.X), 50f, 200f);
+                    Assert.Equal(otherPosition, arcade.Position(other));
                 }
             }
         }
@@ -74,7 +79,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
         [Fact]
         public void EvadeScoresYourColourSwitchesOnAPairsPickUpsEndsWavesAtTheirSpotsAndGivesABonusLevelAfterPerfectWaves()
         {
-            using (var arcade = new Arcade(1) { Invincible = true })
+            using (var arcade = new Arcade(Keys.OemPeriod) { Invincible = true })
             {
                 arcade.StartWave();
                 Assert.Equal(20f + arcade.Wave.CurrentWaveData.TimeBonus, arcade.Timer.TimeLeft, 0.1f);
@@ -94,7 +99,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 Assert.Equal(130, arcade.Points.Score);
                 Assert.DoesNotContain(arcade.All<PickUpsData>(), p => p.Data.Link != -1);
 
-                arcade.SwitchColour();
+                arcade.Press(Keys.OemPeriod);
                 Assert.Equal(4, arcade.Target);
                 arcade.Eat(4); // those of the colour you don't hunt follow you: a few may go at once
                 Assert.Equal(10, arcade.Points.TotalAlternatingBonus);
@@ -113,89 +118,76 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 Assert.True(arcade.Wave.BonusRound);
                 Assert.False(arcade.Timer.Running);
                 Assert.All(arcade.All<ChompingVictimData>().Where(v => v.Data.Type > 2), v => Assert.Equal(arcade.Target, v.Data.Type));
+                arcade.Press(Keys.OemPeriod);
+                Assert.Equal(3, arcade.Target); // no switching colour in a bonus level
             }
         }
 
         [Fact]
-        public void WhenTimeIsUpTheResultsShowAndTheBlobbidiesEatenAddToTheSavedLifetimeCount()
+        public void WhenTimeIsUpTheResultsShowAndTheBlobbidiesEatenAddToTheLifetimeCountKeptAfterARestart()
         {
-            using (var arcade = new Arcade(1) { Invincible = true })
+            using (var arcade = new Arcade(Keys.OemPeriod) { Invincible = true })
             {
                 arcade.StartWave();
                 arcade.Eat(3);
                 arcade.Eat(3);
-                arcade.WorldData<TimerData>().Data = new TimerData(0f);
-                arcade.Step();
-                arcade.Game.RunUntil(() => arcade.Game.ActiveScreens.Contains(arcade.Game.Screen<EvadeGameOverScreen>()));
-
-                Assert.Equal(2, arcade.Settings.TotalBlobbidyCount);
-                Assert.True(File.Exists(Path.Combine(arcade.Game.StorageFolder, "Chompy Chomp Chomp Settings", "Settings.dat")));
-                Assert.True(((KeyboardMenuGamePad)Screen.ScreenInput.GetDevice(0)).MenuMode);
+                arcade.TimeUp();
+                Assert.Equal(2, arcade.Game.Settings.TotalBlobbidyCount);
+                using (TestGame again = arcade.Game.Restart())
+                {
+                    ToModeSelect(again);
+                    Assert.Equal(2, again.Settings.TotalBlobbidyCount);
+                }
             }
         }
 
         [Fact]
-        public void APlacingCoOpScoreTakesBothNamesFromTheKeyboardAndSavesThemAndPlayAgainStartsANewGame()
+        public void APlacingCoOpScoreTakesBothNamesFromTheKeyboardAndSavesThemThenPlayAgainStartsANewGame()
         {
-            using (var game = new TestGame())
+            using (var arcade = new Arcade(Keys.OemPeriod, Keys.V) { Invincible = true })
             {
-                ChompyChompChompSettings settings = StartAtTitle(game);
-                settings.LeaderBoard.AddTwoPlayerScore(100);
-                settings.LevelResourceLoader.SelectedResourcePool = 22; // as a co-op game leaves them
-                settings.MusicResourceLoader.SelectedResourcePool = 6;
-                settings.NumberOfPlayers = 2;
-                for (int i = 0; i < 2; i++)
-                {
-                    settings.PlayerSettings[i].Initialise(null, Screen.ScreenInput.GetDevice(i + 1));
-                    settings.PointsData[i] = new DataItem<PointsData> { Data = new PointsData { Score = 30 + (i * 10) } };
-                }
-
-                var leaderboard = Show<LeaderboardScreen>(game);
-                Assert.Equal(new[] { 100, 70, 0 }, settings.LeaderBoard.TwoPlayerScores.Take(3));
-                LeaderboardMenuItem row = Field<List<LeaderboardMenuItem>>(leaderboard, "leaderBoardItems")[1];
-                Assert.True(row.TextBoxVisible);
-                foreach (Keys key in new[] { Keys.A, Keys.B, Keys.Back, Keys.B, Keys.Enter, Keys.C, Keys.Enter })
-                {
-                    row.KeyPress(new[] { key }, default);
-                }
-
+                TestGame game = arcade.Game;
+                arcade.StartWave();
+                arcade.Eat(3);
+                arcade.TimeUp();
+                game.Press(Keys.Enter);
+                game.RunUntilShowing<LeaderboardScreen>();
+                Assert.Equal((10, 0), (game.Settings.LeaderBoard.TwoPlayerScores[0], game.Settings.LeaderBoard.NewScoreIndex));
+                var row = ((List<LeaderboardMenuItem>)TestGame.Field(game.Screen<LeaderboardScreen>(), "leaderBoardItems"))[0];
+                game.Press(Keys.A, Keys.B, Keys.X, Keys.Back, Keys.Enter, Keys.C, Keys.Enter);
                 Assert.False(row.TextBoxVisible);
-                Assert.Equal(("AB", "C"), (settings.LeaderBoard.TwoPlayerFirstNames[1], settings.LeaderBoard.TwoPlayerSecondNames[1]));
+                Assert.Equal(("AB", "C"), (game.Settings.LeaderBoard.TwoPlayerFirstNames[0], game.Settings.LeaderBoard.TwoPlayerSecondNames[0]));
                 Assert.True(File.Exists(Path.Combine(game.StorageFolder, "Chompy Chomp Chomp Scores", "Leaderboard.dat")));
 
-                Take(game, leaderboard, "playAgain", game.Screen<EvadeScreen>());
-                Assert.All(settings.PointsData.Take(2), points => Assert.Equal(0, points.Data.Score));
+                game.Press(Keys.Enter);
+                game.RunUntilShowing<EvadeScreen>();
+                Assert.All(game.Settings.PointsData.Take(2), points => Assert.Equal(0, points.Data.Score));
             }
         }
 
         [Fact]
-        public void TheLeaderboardsAndLifetimeCountWrittenBeforeARestartAreReadAtTheTitleAndShownFromTheMenu()
+        public void TheMenuLeaderboardsShowTheSingleAndCoOpTablesSavedBeforeARestart()
         {
-            string saved = Path.Combine(Path.GetTempPath(), "ChompyChompChomp.Tests", Guid.NewGuid().ToString());
             using (var game = new TestGame())
             {
-                ChompyChompChompSettings settings = StartAtTitle(game);
-                settings.TotalBlobbidyCount = 12;
-                settings.LeaderBoard.AddOnePlayerScore(150);
-                settings.LeaderBoard.AddOnePlayerName(0, "ANN");
-                settings.LeaderBoard.AddTwoPlayerScore(260);
-                settings.LeaderBoard.AddTwoPlayerFirstName(0, "BO");
-                settings.LeaderBoard.AddTwoPlayerSecondName(0, "CY");
-                settings.WriteSettingsToFile();
-                settings.WriteLeaderboardToFile();
-                Copy(game.StorageFolder, saved);
-            }
+                ToModeSelect(game);
+                LeaderBoard board = game.Settings.LeaderBoard;
+                board.AddOnePlayerScore(150);
+                board.AddOnePlayerName(0, "ANN");
+                board.AddTwoPlayerScore(260);
+                board.AddTwoPlayerFirstName(0, "BO");
+                board.AddTwoPlayerSecondName(0, "CY");
+                game.Settings.WriteLeaderboardToFile();
 
-            using (var game = new TestGame())
-            {
-                Copy(saved, game.StorageFolder);
-                Directory.Delete(saved, true);
-                Assert.Equal(12, StartAtTitle(game).TotalBlobbidyCount);
-                Show<ArcadeModeSelectScreen>(game);
-                var menu = game.Screen<MenuLeaderboardScreen>();
-                Take(game, game.Screen<ArcadeModeSelectScreen>(), "leaderboard", menu);
-                Assert.Equal(("ANN", "150"), Shown(Field<List<LeaderboardMenuItem>>(menu, "singlePlayerleaderBoardItems")[0]));
-                Assert.Equal(("BO & CY", "260"), Shown(Field<List<LeaderboardMenuItem>>(menu, "multiPlayerleaderBoardItems")[0]));
+                using (TestGame again = game.Restart())
+                {
+                    ToModeSelect(again);
+                    again.Press(Keys.Down, Keys.Down, Keys.Enter);
+                    again.RunUntilShowing<MenuLeaderboardScreen>();
+                    again.Press(Keys.Right);
+                    Assert.Equal(("ANN", "150"), Shown(again, "singlePlayerleaderBoardItems"));
+                    Assert.Equal(("BO & CY", "260"), Shown(again, "multiPlayerleaderBoardItems"));
+                }
             }
         }
 
@@ -204,7 +196,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
         [Fact]
         public void TheQueenChompingAChompyCostsSixSecondsAndItsMultiplierAndItComesBackAtItsSpawnPoint()
         {
-            using (var arcade = new Arcade(1))
+            using (var arcade = new Arcade(Keys.OemPeriod))
             {
                 arcade.StartWave();
                 EntityId me = arcade.Player(0);
@@ -305,47 +297,21 @@ namespace LorlaZa.ChompyChompChomp.Tests
 
         // Helpers
 
-        internal static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-
-        internal static T Show<T>(TestGame game) where T : Screen
+        internal static void ToModeSelect(TestGame game)
         {
-            T screen = game.Screen<T>();
-            game.Game.TransitionToScreen(Array.IndexOf(game.Screens, screen));
-            game.RunUntil(() => game.ActiveScreens.Contains(screen));
-            return screen;
+            game.RunUntilShowing<TitleScreen>();
+            game.Press(Keys.Enter);
+            game.RunUntilShowing<MainMenuScreen>();
+            game.Press(Keys.Down, Keys.Enter);
+            game.RunUntilShowing<ArcadeModeSelectScreen>();
         }
 
-        // Start at the title: it takes the storage device, reads Settings.dat and Leaderboard.dat, and shows the main menu.
-        internal static ChompyChompChompSettings StartAtTitle(TestGame game)
+        // The name and score shown in the top row of one of the menu leaderboards.
+        private static (string, string) Shown(TestGame game, string leaderboard)
         {
-            TitleScreen title = Show<TitleScreen>(game);
-            typeof(TitleScreen).GetField("transitioning", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(title, true);
-            typeof(TitleScreen).GetMethod("BeginShowSelector", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(title, null);
-            game.RunUntil(() => game.ActiveScreens.Contains(game.Screen<MainMenuScreen>()));
-            return Field<ChompyChompChompSettings>(title, "settings");
-        }
-
-        // Takes the transition a screen takes for a menu item or button, and waits for the screen it leads to.
-        private static void Take(TestGame game, Screen from, string transition, Screen to)
-        {
-            Field<ScreenTransition>(from, transition).Transition();
-            game.RunUntil(() => game.ActiveScreens.Contains(to) && !game.ActiveScreens.Contains(from));
-        }
-
-        private static (string, string) Shown(LeaderboardMenuItem row)
-        {
-            var text = Field<TextComponent>(row, "text");
-            return (text[Field<int>(row, "nameText")].TextString.ToString(), text[Field<int>(row, "scoreText")].TextString.ToString());
-        }
-
-        private static void Copy(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            var row = ((List<LeaderboardMenuItem>)TestGame.Field(game.Screen<MenuLeaderboardScreen>(), leaderboard))[0];
+            var text = (TextComponent)TestGame.Field(row, "text");
+            return (text[(int)TestGame.Field(row, "nameText")].TextString.ToString(), text[(int)TestGame.Field(row, "scoreText")].TextString.ToString());
         }
 
         private sealed class Probe : EntityComponent
@@ -364,41 +330,39 @@ namespace LorlaZa.ChompyChompChomp.Tests
         }
     }
 
-    // An arcade game started as the join screens start it, its world stepped a frame at a time as EvadeScreen steps it.
+    // An arcade game the players joined with the given keys, its world stepped a frame at a time as EvadeScreen steps it.
     internal sealed class Arcade : IDisposable
     {
         internal readonly TestGame Game = new TestGame();
-        internal readonly ChompyChompChompSettings Settings;
         internal readonly EvadeWorld World;
         internal bool Invincible; // no queen can chomp
         private double seconds;
 
-        internal Arcade(int players)
+        internal Arcade(params Keys[] joins)
         {
-            this.Settings = EvadeTests.StartAtTitle(this.Game);
-            this.Settings.LevelResourceLoader.SelectedResourcePool = 22; // as the main menu's arcade item
-            this.Settings.MusicResourceLoader.SelectedResourcePool = 6; // as the join screens, whose Start gives each player the keyboard it joined with
-            this.Settings.NumberOfPlayers = players;
-            for (int i = 0; i < players; i++)
-            {
-                this.Settings.PlayerSettings[i].Initialise(null, Screen.ScreenInput.GetDevice(i + 1));
-            }
-
-            EvadeScreen screen = EvadeTests.Show<EvadeScreen>(this.Game);
-            this.Game.RunUntil(() => EvadeTests.Field<bool>(screen, "gameRunning")); // after the countdown
-            this.World = EvadeTests.Field<EvadeWorld>(screen, "world");
+            EvadeTests.ToModeSelect(this.Game);
+            this.Game.Press(joins.Length == 1 ? new[] { Keys.Enter } : new[] { Keys.Down, Keys.Enter });
+            this.Game.RunUntil(() => this.Game.ActiveScreens.Last() is ArcadeSinglePlayerSelectScreen or ArcadeCoOpSelectScreen && this.Game.Showing<Screen>());
+            this.Game.Press(joins.Append(Keys.Enter).ToArray());
+            EvadeScreen screen = this.Game.Screen<EvadeScreen>();
+            this.Game.RunUntil(() => this.Game.ActiveScreens.Contains(screen) && (bool)TestGame.Field(screen, "gameRunning")); // after the countdown
+            this.World = (EvadeWorld)TestGame.Field(screen, "world");
             this.seconds = Screen.ScreenGameTime.TotalGameTime.TotalSeconds;
         }
 
         internal GameData Data => this.World.GameData;
 
-        internal ref PointsData Points => ref this.Settings.PointsData[0].Data;
+        internal ref PointsData Points => ref this.Game.Settings.PointsData[0].Data;
 
         internal TimerData Timer => this.WorldData<TimerData>().Data;
 
         internal WaveControllerData Wave => this.WorldData<WaveControllerData>().Data;
 
+        internal Level Level => this.Wave.CurrentWaveData.Level;
+
         internal int Blobbidies => this.WorldData<BlobbidyCountData>().Data.Count;
+
+        internal int Target => this.Data.Get<ChompingTargetData>(this.Player(0)).Data.TargetType1;
 
         internal ref Vector2 Position(EntityId entityId) => ref this.Data.Get<PositionData>(entityId).Data.Position;
 
@@ -410,25 +374,26 @@ namespace LorlaZa.ChompyChompChomp.Tests
             return Enumerable.Range(0, all.Count).Select(i => all[i]).ToArray();
         }
 
-        internal Level Level => this.Wave.CurrentWaveData.Level;
-
-        internal int Target => this.Data.Get<ChompingTargetData>(this.Player(0)).Data.TargetType1;
-
         internal EntityId Player(int index) => this.All<PlayerData>().Single(p => p.Data.DataIndex == index).Data.EntityId;
 
         internal DataItem<ChompingVictimData> Blobbidy(int type) => this.All<ChompingVictimData>().FirstOrDefault(v => v.Data.Type == type);
 
-        internal void Step()
+        // A frame as XnaGame and EvadeScreen run it: the input devices read the keyboard, then the world updates.
+        internal void Step(int frames = 1)
         {
-            foreach (DataItem<PlayerData> player in this.All<PlayerData>().Where(p => this.Invincible))
+            for (int frame = 0; frame < frames; frame++)
             {
-                this.Data.Get<ChompingVictimData>(player.Data.EntityId).Data.Enabled = false;
-            }
+                Screen.ScreenInput.Update(1f / 60f);
+                foreach (DataItem<PlayerData> player in this.All<PlayerData>().Where(p => this.Invincible))
+                {
+                    this.Data.Get<ChompingVictimData>(player.Data.EntityId).Data.Enabled = false;
+                }
 
-            this.seconds += 1.0 / 60.0;
-            var time = new GameTime(TimeSpan.FromSeconds(this.seconds), TimeSpan.FromSeconds(1.0 / 60.0));
-            this.World.UpdateServer(time);
-            this.World.UpdateClient(time);
+                this.seconds += 1.0 / 60.0;
+                var time = new GameTime(TimeSpan.FromSeconds(this.seconds), TimeSpan.FromSeconds(1.0 / 60.0));
+                this.World.UpdateServer(time);
+                this.World.UpdateClient(time);
+            }
         }
 
         internal void StepUntil(Func<bool> condition)
@@ -439,6 +404,17 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 this.Step();
             }
         }
+
+        internal void Hold(Keys key, int frames)
+        {
+            var down = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            down.Add(key);
+            this.Step(frames);
+            down.Remove(key);
+            this.Step();
+        }
+
+        internal void Press(Keys key) => this.Hold(key, 3);
 
         // Steps until the blobbidies are down and the timer runs, and a frame on, when every component has seen the new wave.
         internal void StartWave()
@@ -463,29 +439,21 @@ namespace LorlaZa.ChompyChompChomp.Tests
             });
         }
 
-        internal void SwitchColour() // what A does, in HumanControllerComponent
-        {
-            EntityId me = this.Player(0);
-            this.Data.Get<ChompingTargetChangeData>(me).Data.TargetChanging = true;
-            this.Data.Get<ChompingVictimTypeChangeData>(me).Data.TypeChanged = true;
-            this.Step();
-        }
-
         internal void ClearWave()
         {
-            while (this.Blobbidies > 0)
+            this.StepUntil(() =>
             {
-                int target = this.Target;
-                if (this.Blobbidy(target) == null)
+                if (this.Blobbidy(this.Target) == null)
                 {
-                    this.SwitchColour();
+                    this.Press(Keys.OemPeriod);
                 }
                 else
                 {
-                    this.Eat(target);
+                    this.Eat(this.Target);
                 }
-            }
 
+                return this.Blobbidies == 0;
+            });
             this.Step();
         }
 
@@ -500,6 +468,18 @@ namespace LorlaZa.ChompyChompChomp.Tests
             return this.Wave.WaveEndTriggered;
         });
 
-        public void Dispose() => this.Game.Dispose();
+        // Runs the game on from a timer at nought, through the time up message, to the results.
+        internal void TimeUp()
+        {
+            this.WorldData<TimerData>().Data = new TimerData(0f);
+            this.Step();
+            this.Game.RunUntilShowing<EvadeGameOverScreen>();
+        }
+
+        public void Dispose()
+        {
+            this.Game.Dispose();
+            ((KeyboardMenuGamePad)Screen.ScreenInput.GetDevice(0)).MenuMode = true; // as the game leaves it at its end, for the next game
+        }
     }
 }
