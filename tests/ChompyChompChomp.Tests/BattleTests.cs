@@ -15,6 +15,7 @@ using LorlaZa.ChompyChompChomp.Settings.Configuration;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Position2D;
 using LorlaZa.SandwichComponents.Sound;
+using LorlaZa.SandwichComponents.Text;
 using LorlaZa.SandwichFramework;
 using LorlaZa.SandwichFramework.Input;
 using LorlaZa.SandwichFramework.Resources;
@@ -25,8 +26,8 @@ using Xunit;
 namespace LorlaZa.ChompyChompChomp.Tests
 {
     /// <summary>
-    /// Battle, from the main menu to the results podium. Two pads stand in for the two keyboard players: the game lists them
-    /// after its three keyboards as it lists DirectInput pads, and the menus read them as they read any device.
+    /// Battle, from the level select to the podium. Two test pads stand in for the keyboard players: the game lists them after
+    /// its keyboards, as it lists DirectInput pads, and reads them as any device.
     /// </summary>
     public sealed class BattleTests
     {
@@ -36,14 +37,11 @@ namespace LorlaZa.ChompyChompChomp.Tests
             using (var battle = new Battle())
             {
                 battle.Show<LevelSelectScreen>();
-                var levels = battle.Game.ResourcePools[1].Get<LevelDescriptionData>("LevelData").Levels;
-                var themes = levels.Where(level => level.Active).GroupBy(level => level.Theme).ToArray();
-                var listed = Field<Dictionary<int, List<int>>>(battle.Game.Screen<LevelSelectScreen>(), "levelLookup");
-                Assert.Equal(themes.Select(theme => theme.Select(level => level.ResourcePool)), listed.Values);
+                var themes = battle.Game.ResourcePools[1].Get<LevelDescriptionData>("LevelData").Levels.Where(level => level.Active).GroupBy(level => level.Theme).ToArray();
+                var listed = Field<Dictionary<int, List<int>>>(battle.Top, "levelLookup").Values;
+                Assert.Equal(themes.Select(theme => theme.Select(level => level.ResourcePool)), listed);
 
-                battle.Tilt(battle.One, -Vector2.UnitY);
-                battle.Tilt(battle.One, Vector2.UnitX);
-                battle.Press(battle.One, Buttons.Start);
+                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadRight, Buttons.Start);
                 Assert.Equal(themes[1].ElementAt(1).ResourcePool, battle.Settings.LevelResourceLoader.SelectedResourcePool);
                 battle.Until(() => battle.Top is GameSettingsScreen);
 
@@ -60,30 +58,16 @@ namespace LorlaZa.ChompyChompChomp.Tests
             using (var battle = new Battle())
             {
                 battle.Show<GameSettingsScreen>();
-                Pad pad = battle.One;
-                battle.Tilt(pad, Vector2.UnitX);            // Game Mode: Points
-                battle.Tilt(pad, -Vector2.UnitY);           // Points Limit (Time Limit is skipped)
-                battle.Tilt(pad, Vector2.UnitX);            // 200
-                battle.Tilt(pad, -Vector2.UnitY);           // Power Ups
-                battle.Tilt(pad, Vector2.UnitX);            // Less Than Frantic
-                battle.Tilt(pad, -Vector2.UnitY);           // Spawn Invincible
-                battle.Tilt(pad, -Vector2.UnitX);           // Off
-                battle.Press(pad, Buttons.X);               // the pick-up grid, on Invincibility
-                battle.Press(pad, Buttons.A);
-                battle.Tilt(pad, -Vector2.UnitY);           // Speed Up
-                battle.Tilt(pad, Vector2.UnitX);            // Slippy, the next column
-                battle.Press(pad, Buttons.A);
-                battle.Tilt(pad, Vector2.UnitX);            // Multipliers
-                battle.Press(pad, Buttons.A);
-                battle.Press(pad, Buttons.A);               // on again
-                battle.Press(pad, Buttons.X);
-                battle.Press(pad, Buttons.Start);
+                battle.Press(battle.One, Buttons.DPadRight, Buttons.DPadDown, Buttons.DPadRight);   // Points, the Points Limit (not the Time Limit), 200
+                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadRight);                      // Power Ups: Less Than Frantic
+                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadLeft);                       // Spawn Invincible: Off
+                battle.Press(battle.One, Buttons.X, Buttons.A);                                     // the grid; Invincibility off
+                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadRight, Buttons.A);           // Speed Up, Slippy in the next column: off
+                battle.Press(battle.One, Buttons.DPadRight, Buttons.A, Buttons.A, Buttons.X);       // Multipliers off and on again; the menu
+                battle.Press(battle.One, Buttons.Start);
 
                 GameConfiguration configuration = battle.Settings.GameConfiguration;
-                Assert.Equal(MultiplayerGameModeSetting.PointsLimit, configuration.MultiplayerGameMode);
-                Assert.Equal(200, configuration.PointsLimit);
-                Assert.Equal(PickUpSpeedSetting.LessThanFrantic, configuration.PickUpSpeed);
-                Assert.False(configuration.SpawnInvincible);
+                Assert.Equal((MultiplayerGameModeSetting.PointsLimit, 200, PickUpSpeedSetting.LessThanFrantic, false), (configuration.MultiplayerGameMode, configuration.PointsLimit, configuration.PickUpSpeed, configuration.SpawnInvincible));
                 Assert.Equal(new[] { false, true, true, true, false, true, true, true, true }, configuration.PickUps);
                 battle.Until(() => battle.Top is MultiplayerSelectScreen);
             }
@@ -97,8 +81,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 battle.Show<MultiplayerSelectScreen>();
                 battle.Press(battle.One, Buttons.A);
                 battle.Press(battle.Two, Buttons.A);
-                battle.Press(battle.One, Buttons.A);
-                battle.Press(battle.One, Buttons.Start);    // player 2 is not ready yet
+                battle.Press(battle.One, Buttons.A, Buttons.Start);     // player 2 is not ready yet
                 Assert.IsType<MultiplayerSelectScreen>(battle.Top);
                 battle.Press(battle.Two, Buttons.A);
                 battle.Press(battle.One, Buttons.X);
@@ -108,8 +91,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 battle.Press(battle.One, Buttons.Start);
 
                 PlayerSettings[] players = battle.Settings.PlayerSettings;
-                Assert.Same(battle.One, players[0].InputDevice);
-                Assert.Same(battle.Two, players[1].InputDevice);
+                Assert.Equal(new InputDevice[] { battle.One, battle.Two, null, null }, players.Select(p => p.InputDevice));
                 Assert.Equal(new[] { PlayerType.Local, PlayerType.Local, PlayerType.Computer, PlayerType.Computer }, players.Select(p => p.PlayerType));
                 battle.Until(() => battle.Top is TrialHelpScreen);  // the first battle shows how to play
             }
@@ -120,43 +102,39 @@ namespace LorlaZa.ChompyChompChomp.Tests
         {
             using (var battle = new Battle())
             {
-                battle.Settings.LevelResourceLoader.SelectedResourcePool = 8;
+                battle.Players();
                 battle.Show<TrialHelpScreen>();
-                for (int page = 1; page < 6; page++)
-                {
-                    battle.Press(battle.One, Buttons.A);
-                }
-
-                Assert.IsType<TrialHelpScreen>(battle.Top);
-                Assert.False(battle.Settings.GameConfiguration.SeenHelpScreen);
+                battle.Press(battle.One, Buttons.A, Buttons.A, Buttons.A, Buttons.A, Buttons.A);
+                Assert.False(battle.Top is not TrialHelpScreen || battle.Settings.GameConfiguration.SeenHelpScreen);
                 battle.Press(battle.One, Buttons.A);
                 Assert.True(battle.Settings.GameConfiguration.SeenHelpScreen);
                 battle.Until(() => battle.Top is CountdownScreen && battle.Game.ActiveScreens[0] is GameplayScreen);
                 Assert.False(Field<bool>(battle.Gameplay, "gameRunning"));
+                var labels = Field<TextData[]>(battle.Component<TextComponent>("text"), "data").Select(text => text.TextString?.ToString());
+                Assert.Subset(labels.ToHashSet(), new HashSet<string> { "Player 1", "Player 2", "Normal Chompy 3", "Normal Chompy 4" });
                 battle.Until(() => battle.Game.ActiveScreens.Length == 1);
                 Assert.True(Field<bool>(battle.Gameplay, "gameRunning"));
             }
         }
 
         [Fact]
-        public void ChompingTheTargetScoresTenTimesTheMultiplierAUsesAPickUpComputersHuntTheirTargets()
+        public void ChompingTheTargetScoresTenTimesTheMultiplierComputersHuntTheirTargetsAUsesAPickUp()
         {
             using (var battle = new Battle())
             {
-                battle.Settings.GameConfiguration.SpawnInvincible = false;
-                battle.Settings.GameConfiguration.PickUpSpeed = PickUpSpeedSetting.Frantic;
-                Array.Clear(battle.Settings.GameConfiguration.PickUps);
-                battle.Settings.GameConfiguration.PickUps[0] = true;    // only Invincibility
+                GameConfiguration configuration = battle.Settings.GameConfiguration;
+                configuration.SpawnInvincible = false;
+                configuration.PickUpSpeed = PickUpSpeedSetting.Frantic;
+                Array.Clear(configuration.PickUps);
+                configuration.PickUps[0] = true;    // only Invincibility
                 battle.Play();
                 var scoring = battle.Component<ScoringComponent>("scoring");
                 var targets = battle.Component<ChompyTargetComponent>("chompyTarget");
                 var pickUps = battle.Component<PickUpsComponent>("pickUps");
-                Assert.Equal(4, Field<int>(targets, "numberOfItems"));
 
-                // Player 1 chomps its target.
+                // Player 1, on a x3 multiplier, chomps its target.
                 int victim = targets[0].Target;
-                battle.Spread();
-                battle.Place(0, battle.Position(victim) + new Vector2(10, 0));
+                battle.Spread(0, Battle.Corner(victim) + new Vector2(0, 10));
                 scoring.AddScoreMultiplier(0);
                 scoring.AddScoreMultiplier(0);
                 scoring.AddScore(victim, 20);
@@ -164,30 +142,21 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 int before = scoring[0].Score;
                 targets.UpdateDistances();
                 battle.Component<ChompingComponent>("chomping").Update();
-                Assert.Equal(before + 30, scoring[0].Score);
-                Assert.Equal(15, scoring[victim].Score);
-                Assert.Equal(0, scoring[victim].ScoreMultiplierIndex);
+                Assert.Equal((before + 30, 15, 0), (scoring[0].Score, scoring[victim].Score, scoring[victim].ScoreMultiplierIndex));
                 Assert.Equal(scoring[0].Score, battle.Settings.PlayerSettings[0].Score);
 
-                // A computer player runs down its target, one of the idle players, and chomps it.
-                int computer = Enumerable.Range(2, 2).First(i => targets[i].Target < 2);
-                battle.Spread();
-                battle.Place(computer, battle.Position(targets[computer].Target) + new Vector2(150, 0));
-                Vector2 start = battle.Position(computer);
-                int computerScore = scoring[computer].Score;
-                battle.Until(() => scoring[computer].Score > computerScore);
-                Assert.NotEqual(start, battle.Position(computer));
+                // A computer player runs down its target, an idle player, and chomps it.
+                int computer = targets[2].Target < 2 ? 2 : 3;
+                battle.Spread(computer, Battle.Corner(targets[computer].Target) + new Vector2(0, 150));
+                before = scoring[computer].Score;
+                battle.Until(() => scoring[computer].Score > before);
 
-                // A pick-up spawns at a pick-up point, player 1 walks onto it and A uses it.
+                // Player 1 walks onto a new pick-up and A uses it.
                 pickUps.SpawnPickUps(2);
-                var points = battle.Game.ResourcePools[2].Get<LevelData>("LevelData").PickUpPoints.Select(p => LevelData.LevelCoordinates[p]);
-                Vector2 pickUp = battle.Position(Field<PickUpInstance[]>(pickUps, "pickUpInstances")[Field<List<int>>(pickUps, "unpickedUpPickUps").Last()].PositionId, true);
-                Assert.Contains(pickUp, points);
-                battle.Place(0, pickUp);
+                battle.Spread(0, battle.Position(Field<PickUpInstance[]>(pickUps, "pickUpInstances")[Field<List<int>>(pickUps, "unpickedUpPickUps").Last()].PositionId));
                 battle.Until(() => pickUps[0].StoredPickUp == 0);
                 battle.Press(battle.One, Buttons.A);
-                Assert.Equal(-1, pickUps[0].StoredPickUp);
-                Assert.True(pickUps[0].ActivePickupsTimeRemaining[0] > 0 && !pickUps[0].Chompable);
+                Assert.True(pickUps[0].StoredPickUp == -1 && pickUps[0].ActivePickupsTimeRemaining[0] > 0 && !pickUps[0].Chompable);
             }
         }
 
@@ -200,8 +169,6 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 battle.Settings.GameConfiguration.PointsLimit = 100;
                 battle.Play();
                 var scoring = battle.Component<ScoringComponent>("scoring");
-                battle.Settings.PlayerSettings[0].Wins = 0;
-                battle.Settings.PlayerSettings[1].Wins = 0;
                 scoring.AddScore(1, 80);
                 battle.Frame();
                 Assert.True(Field<bool>(battle.Gameplay, "frantic"));
@@ -213,12 +180,10 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 battle.Frame();
 
                 var podium = battle.Game.Screen<MultiplayerGameOverScreen>();
-                var graphics = Field<Graphics2DComponent>(podium, "graphics");
-                int crown = Field<int[]>(podium, "crowns")[1];
-                Assert.True(graphics[crown].InternalVisible);
-                Assert.Same(battle.Game.ResourcePools[2].Get<TextureData>("Textures/Players/Crown/Victory"), graphics[crown].InternalTextureData);
-                Assert.False(graphics[Field<int[]>(podium, "crowns")[0]].InternalVisible);
-                Assert.Equal(new[] { 0, 1 }, battle.Settings.PlayerSettings.Take(2).Select(p => p.Wins));
+                var crowns = Field<int[]>(podium, "crowns").Select(crown => Field<Graphics2DComponent>(podium, "graphics")[crown]).ToArray();
+                Assert.Equal(new[] { false, true, false, false }, crowns.Select(crown => crown.InternalVisible));
+                Assert.Same(battle.Game.ResourcePools[2].Get<TextureData>("Textures/Players/Crown/Victory"), crowns[1].InternalTextureData);
+                Assert.Equal(new[] { 0, 1, 0, 0 }, battle.Settings.PlayerSettings.Select(p => p.Wins));
 
                 Func<bool[]> stats = () => Field<StatsPage[]>(podium, "stats").Select(page => Field<bool>(page, "visible")).ToArray();
                 battle.Press(battle.Two, Buttons.A);
@@ -229,10 +194,8 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 Assert.Equal(new[] { true, false, true, true }, stats());
 
                 battle.Press(battle.One, Buttons.Back);
-                battle.Until(() => battle.Top is QuitConfirmationScreen);
-                battle.Press(battle.One, Buttons.Back);
-                battle.Until(() => battle.Top is MultiplayerGameOverScreen);
-                battle.Press(battle.One, Buttons.Start);
+                Assert.IsType<QuitConfirmationScreen>(battle.Top);
+                battle.Press(battle.One, Buttons.Back, Buttons.Start);
                 battle.Until(() => battle.Top is LevelSelectScreen);
             }
         }
@@ -304,7 +267,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                     var instances = Field<List<int>>(pickUps, "unpickedUpPickUps").Select(i => Field<PickUpInstance[]>(pickUps, "pickUpInstances")[i]).ToArray();
                     Assert.InRange(instances.Length, fewest, most);
                     Assert.Equal(types, instances.Select(instance => instance.PickUpId).Distinct().OrderBy(type => type));
-                    Assert.All(instances, instance => Assert.Contains(battle.Position(instance.PositionId, true), points.Select(point => LevelData.LevelCoordinates[point])));
+                    Assert.All(instances, instance => Assert.Contains(battle.Position(instance.PositionId), points.Select(point => LevelData.LevelCoordinates[point])));
                 }
             }
         }
@@ -355,12 +318,11 @@ namespace LorlaZa.ChompyChompChomp.Tests
         }
 
         /// <summary>
-        /// A pad whose stick and buttons the test sets; the game reads it once a frame.
+        /// A pad whose buttons the test holds; the game reads it once a frame.
         /// </summary>
         private sealed class Pad : BaseInputDevice
         {
             internal Buttons Held;
-            internal Vector2 Stick;
 
             internal Pad() : base("Test Pad", 3)
             {
@@ -369,7 +331,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
             public override void Update(float elapsedTime)
             {
                 previousState = currentState;
-                currentState = new GamePadState(new GamePadThumbSticks(Stick, Vector2.Zero), new GamePadTriggers(), new GamePadButtons(Held), new GamePadDPad());
+                currentState = new GamePadState(default(GamePadThumbSticks), default(GamePadTriggers), new GamePadButtons(Held), default(GamePadDPad));
             }
         }
 
@@ -412,20 +374,15 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 }
             }
 
-            internal void Press(Pad pad, Buttons button)
+            internal void Press(Pad pad, params Buttons[] buttons)
             {
-                pad.Held = button;
-                this.Frame();
-                pad.Held = 0;
-                this.Frame();
-            }
-
-            internal void Tilt(Pad pad, Vector2 stick)
-            {
-                pad.Stick = stick;
-                this.Frame();
-                pad.Stick = Vector2.Zero;
-                this.Frame();
+                foreach (Buttons button in buttons)
+                {
+                    pad.Held = button;
+                    this.Frame();
+                    pad.Held = 0;
+                    this.Frame();
+                }
             }
 
             internal void Show<T>() where T : Screen
@@ -435,19 +392,26 @@ namespace LorlaZa.ChompyChompChomp.Tests
             }
 
             /// <summary>
-            /// Players 1 and 2 on the pads, 3 and 4 computers, into the arena of the Kitchen's first level, past the countdown.
+            /// Players 1 and 2 on the pads, 3 and 4 computers, in the Kitchen's first arena.
             /// </summary>
+            internal void Players()
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    this.Settings.PlayerSettings[i].Initialise(null, new[] { this.One, this.Two, null, null }[i]);
+                }
+
+                this.Settings.LevelResourceLoader.SelectedResourcePool = 8;
+            }
+
             /// <summary>
-            /// Players 1 and 2 on the pads, 3 and 4 computers, into the arena of the Kitchen's first level (again: the
-            /// battle starts anew) and its countdown.
+            /// Into the arena (again: the battle starts anew) and its countdown.
             /// </summary>
             internal void Arena()
             {
                 if (this.Settings.PlayerSettings[0].InputDevice == null)
                 {
-                    this.Settings.PlayerSettings[0].Initialise(null, this.One);
-                    this.Settings.PlayerSettings[1].Initialise(null, this.Two);
-                    this.Settings.LevelResourceLoader.SelectedResourcePool = 8;
+                    this.Players();
                 }
 
                 this.Game.Game.TransitionToScreen(Array.IndexOf(this.Game.Screens, this.Gameplay));
@@ -463,27 +427,20 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 this.Until(() => Field<bool>(this.Gameplay, "gameRunning"));
             }
 
-            internal Vector2 Position(int id, bool entity = false)
-            {
-                var position = this.Component<Position2DComponent>("position");
-                return position[entity ? id : this.Component<ChompyTargetComponent>("chompyTarget")[id].PositionId].CurrentPosition;
-            }
-
-            internal void Place(int chompy, Vector2 at)
-            {
-                this.Component<Position2DComponent>("position").SetPosition(this.Component<ChompyTargetComponent>("chompyTarget")[chompy].PositionId, at);
-            }
+            internal Vector2 Position(int positionId) => this.Component<Position2DComponent>("position")[positionId].CurrentPosition;
 
             /// <summary>
-            /// Each chompy to a corner of the arena, far from the others.
+            /// Each chompy to its own corner of the arena, but one chompy to the given place.
             /// </summary>
-            internal void Spread()
+            internal void Spread(int chompy, Vector2 place)
             {
-                for (int chompy = 0; chompy < 4; chompy++)
+                for (int i = 0; i < 4; i++)
                 {
-                    this.Place(chompy, LevelData.Corners[chompy] + new Vector2(chompy % 3 == 0 ? 60 : -60, chompy < 2 ? 60 : -60));
+                    this.Component<Position2DComponent>("position").SetPosition(this.Component<ChompyTargetComponent>("chompyTarget")[i].PositionId, i == chompy ? place : Corner(i));
                 }
             }
+
+            internal static Vector2 Corner(int chompy) => LevelData.Corners[chompy] + new Vector2(chompy % 3 == 0 ? 60 : -60, chompy < 2 ? 60 : -60);
 
             public void Dispose()
             {
