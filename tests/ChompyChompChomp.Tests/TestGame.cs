@@ -7,6 +7,7 @@ using LorlaZa.ChompyChompChomp.Screens;
 using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.SandwichFramework;
 using LorlaZa.SandwichFramework.InternalGame;
+using LorlaZa.SandwichFramework.Input.Pc;
 using LorlaZa.SandwichFramework.Resources;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
@@ -41,6 +42,9 @@ namespace LorlaZa.ChompyChompChomp.Tests
             // MonoGame shuts its sound down when a game is disposed but never starts it again: mark it not yet started.
             FieldInfo soundState = typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic);
             soundState.SetValue(null, Enum.ToObject(soundState.FieldType, 0));
+
+            // The screens' input is static: give the menu keyboard back its menu keys, which a battle before took away.
+            ((KeyboardMenuGamePad)LorlaZa.SandwichFramework.Screen.ScreenInput.GetDevice(0)).MenuMode = true;
 
             this.Game = new XnaGame(new ChompyChompChompGame());
             this.Game.RunOneFrame();
