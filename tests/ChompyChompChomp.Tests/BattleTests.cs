@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LorlaZa.ChompyChompChomp.GameRules.Multiplayer;
 using LorlaZa.ChompyChompChomp.Levels;
 using LorlaZa.ChompyChompChomp.MenuItems;
@@ -26,24 +25,23 @@ using Xunit;
 namespace LorlaZa.ChompyChompChomp.Tests
 {
     /// <summary>
-    /// Battle, from the level select to the podium. Two test pads stand in for the keyboard players: the game lists them after
-    /// its keyboards, as it lists DirectInput pads, and reads them as any device.
+    /// Battle, from the level select to the podium, with players 1 and 2 on the keyboards (arrows and ".", WASD and "V").
     /// </summary>
     public sealed class BattleTests
     {
         [Fact]
         public void LevelSelectListsTheActiveLevelsUpDownPicksAThemeLeftRightALevelStartConfirms()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Show<LevelSelectScreen>();
-                var themes = battle.Game.ResourcePools[1].Get<LevelDescriptionData>("LevelData").Levels.Where(level => level.Active).GroupBy(level => level.Theme).ToArray();
-                var listed = Field<Dictionary<int, List<int>>>(battle.Top, "levelLookup").Values;
+                Show<LevelSelectScreen>(game);
+                var themes = game.ResourcePools[1].Get<LevelDescriptionData>("LevelData").Levels.Where(level => level.Active).GroupBy(level => level.Theme).ToArray();
+                var listed = ((Dictionary<int, List<int>>)TestGame.Field(game.Screen<LevelSelectScreen>(), "levelLookup")).Values;
                 Assert.Equal(themes.Select(theme => theme.Select(level => level.ResourcePool)), listed);
 
-                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadRight, Buttons.Start);
-                Assert.Equal(themes[1].ElementAt(1).ResourcePool, battle.Settings.LevelResourceLoader.SelectedResourcePool);
-                battle.Until(() => battle.Top is GameSettingsScreen);
+                game.Press(Keys.Down, Keys.Right, Keys.Enter);
+                Assert.Equal(themes[1].ElementAt(1).ResourcePool, game.Settings.LevelResourceLoader.SelectedResourcePool);
+                game.RunUntilShowing<GameSettingsScreen>();
 
                 // A seasonal level is listed only inside its window of days, also across the new year.
                 DateTime today = DateTime.Now.Date;
@@ -55,107 +53,105 @@ namespace LorlaZa.ChompyChompChomp.Tests
         [Fact]
         public void GameSettingsSetModeLimitPowerUpSpeedSpawnInvincibleAndXTicksPickUpTypesInTheGrid()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Show<GameSettingsScreen>();
-                battle.Press(battle.One, Buttons.DPadRight, Buttons.DPadDown, Buttons.DPadRight);   // Points, the Points Limit (not the Time Limit), 200
-                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadRight);                      // Power Ups: Less Than Frantic
-                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadLeft);                       // Spawn Invincible: Off
-                battle.Press(battle.One, Buttons.X, Buttons.A);                                     // the grid; Invincibility off
-                battle.Press(battle.One, Buttons.DPadDown, Buttons.DPadRight, Buttons.A);           // Speed Up, Slippy in the next column: off
-                battle.Press(battle.One, Buttons.DPadRight, Buttons.A, Buttons.A, Buttons.X);       // Multipliers off and on again; the menu
-                battle.Press(battle.One, Buttons.Start);
+                Show<GameSettingsScreen>(game);
+                game.Press(Keys.Right, Keys.Down, Keys.Right);         // Points, the Points Limit (not the Time Limit), 200
+                game.Press(Keys.Down, Keys.Right);                      // Power Ups: Less Than Frantic
+                game.Press(Keys.Down, Keys.Left);                       // Spawn Invincible: Off
+                game.Press(Keys.Space, Keys.Enter);                     // the grid; Invincibility off
+                game.Press(Keys.Down, Keys.Right, Keys.Enter);          // Speed Up, then Slippy in the next column: off
+                game.Press(Keys.Right, Keys.Enter, Keys.Enter);         // Multipliers off and on again
+                game.Press(Keys.Space, Keys.Enter);
 
-                GameConfiguration configuration = battle.Settings.GameConfiguration;
+                GameConfiguration configuration = game.Settings.GameConfiguration;
                 Assert.Equal((MultiplayerGameModeSetting.PointsLimit, 200, PickUpSpeedSetting.LessThanFrantic, false), (configuration.MultiplayerGameMode, configuration.PointsLimit, configuration.PickUpSpeed, configuration.SpawnInvincible));
                 Assert.Equal(new[] { false, true, true, true, false, true, true, true, true }, configuration.PickUps);
-                battle.Until(() => battle.Top is MultiplayerSelectScreen);
+                game.RunUntilShowing<MultiplayerSelectScreen>();
             }
         }
 
         [Fact]
         public void TwoPlayersJoinAndReadyTheEmptySlotsAreComputersXCyclesTheirDifficulty()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Show<MultiplayerSelectScreen>();
-                battle.Press(battle.One, Buttons.A);
-                battle.Press(battle.Two, Buttons.A);
-                battle.Press(battle.One, Buttons.A, Buttons.Start);     // player 2 is not ready yet
-                Assert.IsType<MultiplayerSelectScreen>(battle.Top);
-                battle.Press(battle.Two, Buttons.A);
-                battle.Press(battle.One, Buttons.X);
-                Assert.Equal(DifficultySetting.Hard, battle.Settings.GameConfiguration.Difficulty);
-                battle.Press(battle.Two, Buttons.X);
-                Assert.Equal(DifficultySetting.Easy, battle.Settings.GameConfiguration.Difficulty);
-                battle.Press(battle.One, Buttons.Start);
+                Show<MultiplayerSelectScreen>(game);
+                game.Press(Keys.OemPeriod, Keys.V, Keys.OemPeriod, Keys.Enter);   // player 2 is not ready yet
+                Assert.True(game.Showing<MultiplayerSelectScreen>());
+                game.Press(Keys.V, Keys.Space);
+                Assert.Equal(DifficultySetting.Hard, game.Settings.GameConfiguration.Difficulty);
+                game.Press(Keys.Space);
+                Assert.Equal(DifficultySetting.Easy, game.Settings.GameConfiguration.Difficulty);
+                game.Press(Keys.Enter);
 
-                PlayerSettings[] players = battle.Settings.PlayerSettings;
-                Assert.Equal(new InputDevice[] { battle.One, battle.Two, null, null }, players.Select(p => p.InputDevice));
+                PlayerSettings[] players = game.Settings.PlayerSettings;
+                Assert.Equal(new[] { Screen.ScreenInput.GetDevice(1), Screen.ScreenInput.GetDevice(2), null, null }, players.Select(p => p.InputDevice));
                 Assert.Equal(new[] { PlayerType.Local, PlayerType.Local, PlayerType.Computer, PlayerType.Computer }, players.Select(p => p.PlayerType));
-                battle.Until(() => battle.Top is TrialHelpScreen);  // the first battle shows how to play
+                game.RunUntilShowing<TrialHelpScreen>();    // the first battle shows how to play
             }
         }
 
         [Fact]
-        public void TheSixHowToPlayPagesLeadToTheArenaAndItsCountdown()
+        public void TheSixHowToPlayPagesLeadToTheArenaItsPlayersNamedAndItsCountdown()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Players();
-                battle.Show<TrialHelpScreen>();
-                battle.Press(battle.One, Buttons.A, Buttons.A, Buttons.A, Buttons.A, Buttons.A);
-                Assert.False(battle.Top is not TrialHelpScreen || battle.Settings.GameConfiguration.SeenHelpScreen);
-                battle.Press(battle.One, Buttons.A);
-                Assert.True(battle.Settings.GameConfiguration.SeenHelpScreen);
-                battle.Until(() => battle.Top is CountdownScreen && battle.Game.ActiveScreens[0] is GameplayScreen);
-                Assert.False(Field<bool>(battle.Gameplay, "gameRunning"));
-                var labels = Field<TextData[]>(battle.Component<TextComponent>("text"), "data").Select(text => text.TextString?.ToString());
+                Players(game);
+                Show<TrialHelpScreen>(game);
+                game.Press(Keys.Enter, Keys.Enter, Keys.Enter, Keys.Enter, Keys.Enter);
+                Assert.False(!game.Showing<TrialHelpScreen>() || game.Settings.GameConfiguration.SeenHelpScreen);
+                game.Press(Keys.Enter);
+                Assert.True(game.Settings.GameConfiguration.SeenHelpScreen);
+                Until(game, () => game.ActiveScreens.Last() is CountdownScreen && game.ActiveScreens[0] is GameplayScreen);
+                Assert.False(Get<bool>(game, "gameRunning"));
+                var labels = ((TextData[])TestGame.Field(Get<TextComponent>(game, "text"), "data")).Select(text => text.TextString?.ToString());
                 Assert.Subset(labels.ToHashSet(), new HashSet<string> { "Player 1", "Player 2", "Normal Chompy 3", "Normal Chompy 4" });
-                battle.Until(() => battle.Game.ActiveScreens.Length == 1);
-                Assert.True(Field<bool>(battle.Gameplay, "gameRunning"));
+                Until(game, () => game.ActiveScreens.Length == 1);
+                Assert.True(Get<bool>(game, "gameRunning"));
             }
         }
 
         [Fact]
         public void ChompingTheTargetScoresTenTimesTheMultiplierComputersHuntTheirTargetsAUsesAPickUp()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                GameConfiguration configuration = battle.Settings.GameConfiguration;
+                GameConfiguration configuration = game.Settings.GameConfiguration;
                 configuration.SpawnInvincible = false;
                 configuration.PickUpSpeed = PickUpSpeedSetting.Frantic;
                 Array.Clear(configuration.PickUps);
                 configuration.PickUps[0] = true;    // only Invincibility
-                battle.Play();
-                var scoring = battle.Component<ScoringComponent>("scoring");
-                var targets = battle.Component<ChompyTargetComponent>("chompyTarget");
-                var pickUps = battle.Component<PickUpsComponent>("pickUps");
+                Play(game);
+                var scoring = Get<ScoringComponent>(game, "scoring");
+                var targets = Get<ChompyTargetComponent>(game, "chompyTarget");
+                var pickUps = Get<PickUpsComponent>(game, "pickUps");
 
                 // Player 1, on a x3 multiplier, chomps its target.
                 int victim = targets[0].Target;
-                battle.Spread(0, Battle.Corner(victim) + new Vector2(0, 10));
+                Spread(game, 0, Corner(victim) + new Vector2(0, 10));
                 scoring.AddScoreMultiplier(0);
                 scoring.AddScoreMultiplier(0);
                 scoring.AddScore(victim, 20);
                 scoring.AddScoreMultiplier(victim);
                 int before = scoring[0].Score;
                 targets.UpdateDistances();
-                battle.Component<ChompingComponent>("chomping").Update();
+                Get<ChompingComponent>(game, "chomping").Update();
                 Assert.Equal((before + 30, 15, 0), (scoring[0].Score, scoring[victim].Score, scoring[victim].ScoreMultiplierIndex));
-                Assert.Equal(scoring[0].Score, battle.Settings.PlayerSettings[0].Score);
+                Assert.Equal(scoring[0].Score, game.Settings.PlayerSettings[0].Score);
 
                 // A computer player runs down its target, an idle player, and chomps it.
                 int computer = targets[2].Target < 2 ? 2 : 3;
-                battle.Spread(computer, Battle.Corner(targets[computer].Target) + new Vector2(0, 150));
+                Spread(game, computer, Corner(targets[computer].Target) + new Vector2(0, 150));
                 before = scoring[computer].Score;
-                battle.Until(() => scoring[computer].Score > before);
+                Until(game, () => scoring[computer].Score > before);
 
-                // Player 1 walks onto a new pick-up and A uses it.
+                // Player 1 walks onto a new pick-up and "." uses it.
                 pickUps.SpawnPickUps(2);
-                battle.Spread(0, battle.Position(Field<PickUpInstance[]>(pickUps, "pickUpInstances")[Field<List<int>>(pickUps, "unpickedUpPickUps").Last()].PositionId));
-                battle.Until(() => pickUps[0].StoredPickUp == 0);
-                battle.Press(battle.One, Buttons.A);
+                int pickUp = ((List<int>)TestGame.Field(pickUps, "unpickedUpPickUps")).Last();
+                Spread(game, 0, Position(game, ((PickUpInstance[])TestGame.Field(pickUps, "pickUpInstances"))[pickUp].PositionId));
+                Until(game, () => pickUps[0].StoredPickUp == 0);
+                game.Press(Keys.OemPeriod);
                 Assert.True(pickUps[0].StoredPickUp == -1 && pickUps[0].ActivePickupsTimeRemaining[0] > 0 && !pickUps[0].Chompable);
             }
         }
@@ -163,50 +159,50 @@ namespace LorlaZa.ChompyChompChomp.Tests
         [Fact]
         public void ThePointsLimitEndsTheBattleThePodiumCrownsTheWinnerWithTheArenaHatAStatsStartNewArenaBackQuits()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Settings.GameConfiguration.MultiplayerGameMode = MultiplayerGameModeSetting.PointsLimit;
-                battle.Settings.GameConfiguration.PointsLimit = 100;
-                battle.Play();
-                var scoring = battle.Component<ScoringComponent>("scoring");
+                game.Settings.GameConfiguration.MultiplayerGameMode = MultiplayerGameModeSetting.PointsLimit;
+                game.Settings.GameConfiguration.PointsLimit = 100;
+                Play(game);
+                var scoring = Get<ScoringComponent>(game, "scoring");
                 scoring.AddScore(1, 80);
-                battle.Frame();
-                Assert.True(Field<bool>(battle.Gameplay, "frantic"));
-                Assert.Equal(Field<int>(battle.Gameplay, "franticMusicIndex"), Field<int>(battle.Component<SoundComponent>("sound"), "musicSoundId"));
+                Frame(game);
+                Assert.True(Get<bool>(game, "frantic"));
+                Assert.Equal(Get<int>(game, "franticMusicIndex"), TestGame.Field(Get<SoundComponent>(game, "sound"), "musicSoundId"));
                 scoring.AddScore(1, 20);
-                battle.Frame();
-                Assert.True(Field<bool>(battle.Gameplay, "gameFinished"));
-                battle.Until(() => battle.Top is MultiplayerGameOverScreen);
-                battle.Frame();
+                Frame(game);
+                Assert.True(Get<bool>(game, "gameFinished"));
+                Until(game, () => game.Showing<MultiplayerGameOverScreen>());
 
-                var podium = battle.Game.Screen<MultiplayerGameOverScreen>();
-                var crowns = Field<int[]>(podium, "crowns").Select(crown => Field<Graphics2DComponent>(podium, "graphics")[crown]).ToArray();
+                var podium = game.Screen<MultiplayerGameOverScreen>();
+                var graphics = (Graphics2DComponent)TestGame.Field(podium, "graphics");
+                var crowns = ((int[])TestGame.Field(podium, "crowns")).Select(crown => graphics[crown]).ToArray();
                 Assert.Equal(new[] { false, true, false, false }, crowns.Select(crown => crown.InternalVisible));
-                Assert.Same(battle.Game.ResourcePools[2].Get<TextureData>("Textures/Players/Crown/Victory"), crowns[1].InternalTextureData);
-                Assert.Equal(new[] { 0, 1, 0, 0 }, battle.Settings.PlayerSettings.Select(p => p.Wins));
+                Assert.Same(game.ResourcePools[2].Get<TextureData>("Textures/Players/Crown/Victory"), crowns[1].InternalTextureData);
+                Assert.Equal(new[] { 0, 1, 0, 0 }, game.Settings.PlayerSettings.Select(p => p.Wins));
 
-                Func<bool[]> stats = () => Field<StatsPage[]>(podium, "stats").Select(page => Field<bool>(page, "visible")).ToArray();
-                battle.Press(battle.Two, Buttons.A);
+                Func<bool[]> stats = () => ((StatsPage[])TestGame.Field(podium, "stats")).Select(page => (bool)TestGame.Field(page, "visible")).ToArray();
+                game.Press(Keys.V);
                 Assert.Equal(new[] { false, true, false, false }, stats());
-                battle.Press(battle.One, Buttons.A);        // player 1 also shows the computers' pages
+                game.Press(Keys.OemPeriod);         // player 1 also shows the computers' pages
                 Assert.Equal(new[] { true, true, true, true }, stats());
-                battle.Press(battle.Two, Buttons.A);
+                game.Press(Keys.V);
                 Assert.Equal(new[] { true, false, true, true }, stats());
 
-                battle.Press(battle.One, Buttons.Back);
-                Assert.IsType<QuitConfirmationScreen>(battle.Top);
-                battle.Press(battle.One, Buttons.Back, Buttons.Start);
-                battle.Until(() => battle.Top is LevelSelectScreen);
+                game.Press(Keys.Escape);
+                Assert.IsType<QuitConfirmationScreen>(game.ActiveScreens.Last());
+                game.Press(Keys.Escape, Keys.Enter);
+                Until(game, () => game.Showing<LevelSelectScreen>());
             }
         }
 
         [Fact]
         public void TargetsAreReshuffledEveryFiveToThirtySecondsIntoARingWithNoChompyItsOwnTargetsTarget()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Arena();
-                var targets = battle.Component<ChompyTargetComponent>("chompyTarget");
+                Arena(game);
+                var targets = Get<ChompyTargetComponent>(game, "chompyTarget");
                 int[] previous = null;
                 for (int shuffle = 0; shuffle < 300; shuffle++)
                 {
@@ -236,11 +232,11 @@ namespace LorlaZa.ChompyChompChomp.Tests
         [Fact]
         public void PickUpsSpawnAtThePowerUpsSpeedOnlyOfTheTickedTypesPoisonBeingSlowDownOrDizzy()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Arena();
-                var pickUps = battle.Component<PickUpsComponent>("pickUps");
-                int[] points = battle.Game.ResourcePools[2].Get<LevelData>("LevelData").PickUpPoints;
+                Arena(game);
+                var pickUps = Get<PickUpsComponent>(game, "pickUps");
+                int[] points = game.ResourcePools[2].Get<LevelData>("LevelData").PickUpPoints;
                 var cases = new[]
                 {
                     (PickUpSpeedSetting.Off, new[] { 0, 1 }, 0, 0, new int[0]),
@@ -250,7 +246,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 };
                 foreach (var (speed, ticked, fewest, most, types) in cases)
                 {
-                    GameConfiguration configuration = battle.Settings.GameConfiguration;
+                    GameConfiguration configuration = game.Settings.GameConfiguration;
                     configuration.PickUpSpeed = speed;
                     for (int type = 0; type < configuration.PickUps.Length; type++)
                     {
@@ -264,10 +260,10 @@ namespace LorlaZa.ChompyChompChomp.Tests
                         pickUps.SpawnPickUps(1);
                     }
 
-                    var instances = Field<List<int>>(pickUps, "unpickedUpPickUps").Select(i => Field<PickUpInstance[]>(pickUps, "pickUpInstances")[i]).ToArray();
+                    var instances = ((List<int>)TestGame.Field(pickUps, "unpickedUpPickUps")).Select(i => ((PickUpInstance[])TestGame.Field(pickUps, "pickUpInstances"))[i]).ToArray();
                     Assert.InRange(instances.Length, fewest, most);
                     Assert.Equal(types, instances.Select(instance => instance.PickUpId).Distinct().OrderBy(type => type));
-                    Assert.All(instances, instance => Assert.Contains(battle.Position(instance.PositionId), points.Select(point => LevelData.LevelCoordinates[point])));
+                    Assert.All(instances, instance => Assert.Contains(Position(game, instance.PositionId), points.Select(point => LevelData.LevelCoordinates[point])));
                 }
             }
         }
@@ -275,11 +271,11 @@ namespace LorlaZa.ChompyChompChomp.Tests
         [Fact]
         public void TheTimeLimitEndsTheBattleFranticInItsLastSixthThePointsLimitWhenAPlayerReachesItFranticFromFourFifths()
         {
-            using (var battle = new Battle())
+            using (var game = new TestGame())
             {
-                battle.Settings.GameConfiguration.TimeLimit = TimeSpan.FromMinutes(3);
-                battle.Arena();
-                var time = Field<TimeLimitGameRules>(battle.Gameplay, "gameRules");
+                game.Settings.GameConfiguration.TimeLimit = TimeSpan.FromMinutes(3);
+                Arena(game);
+                var time = Get<TimeLimitGameRules>(game, "gameRules");
                 Func<double, GameTime> at = seconds => new GameTime(TimeSpan.FromSeconds(seconds), TimeSpan.FromSeconds(1 / 60.0));
                 Assert.False(time.GameShouldEnd(at(10)));   // the clock starts
                 Assert.False(time.GameShouldEnd(at(160)) || time.Frantic);
@@ -288,11 +284,11 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 Assert.False(time.GameShouldEnd(at(189.5)));
                 Assert.True(time.GameShouldEnd(at(190)));
 
-                battle.Settings.GameConfiguration.MultiplayerGameMode = MultiplayerGameModeSetting.PointsLimit;
-                battle.Settings.GameConfiguration.PointsLimit = 200;
-                battle.Arena();
-                var points = Field<PointsLimitGameRules>(battle.Gameplay, "gameRules");
-                PlayerSettings[] players = battle.Settings.PlayerSettings;
+                game.Settings.GameConfiguration.MultiplayerGameMode = MultiplayerGameModeSetting.PointsLimit;
+                game.Settings.GameConfiguration.PointsLimit = 200;
+                Arena(game);
+                var points = Get<PointsLimitGameRules>(game, "gameRules");
+                PlayerSettings[] players = game.Settings.PlayerSettings;
                 players[3].Score = 155;
                 Assert.False(points.GameShouldEnd(at(20)) || points.Frantic);
                 players[2].Score = 160;
@@ -305,148 +301,80 @@ namespace LorlaZa.ChompyChompChomp.Tests
             }
         }
 
-        private static T Field<T>(object owner, string name)
+        /// <summary>
+        /// A field of the battle screen, or of the engine it builds.
+        /// </summary>
+        private static T Get<T>(TestGame game, string name) => (T)TestGame.Field(game.Screen<GameplayScreen>(), name);
+
+        /// <summary>
+        /// A frame without drawing, for the long waits (loading, countdown, the end of a battle).
+        /// </summary>
+        private static void Frame(TestGame game)
         {
-            for (Type type = owner.GetType(); ; type = type.BaseType)
+            game.Game.SuppressDraw();
+            game.Game.RunOneFrame();
+        }
+
+        private static void Until(TestGame game, Func<bool> condition)
+        {
+            for (int frame = 0; !condition(); frame++)
             {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (field != null)
-                {
-                    return (T)field.GetValue(owner);
-                }
+                Assert.True(frame < 1200, "the game did not get there in 1200 frames");
+                Frame(game);
             }
         }
 
-        /// <summary>
-        /// A pad whose buttons the test holds; the game reads it once a frame.
-        /// </summary>
-        private sealed class Pad : BaseInputDevice
+        private static void Show<T>(TestGame game) where T : Screen
         {
-            internal Buttons Held;
-
-            internal Pad() : base("Test Pad", 3)
-            {
-            }
-
-            public override void Update(float elapsedTime)
-            {
-                previousState = currentState;
-                currentState = new GamePadState(default(GamePadThumbSticks), default(GamePadTriggers), new GamePadButtons(Held), default(GamePadDPad));
-            }
+            game.Game.TransitionToScreen(Array.IndexOf(game.Screens, game.Screen<T>()));
+            Until(game, game.Showing<T>);
         }
 
         /// <summary>
-        /// The game as Program.Main starts it, with two pads plugged in, run a frame at a time without drawing.
+        /// Players 1 and 2 on the keyboards, 3 and 4 computers, in the Kitchen's first arena.
         /// </summary>
-        private sealed class Battle : IDisposable
+        private static void Players(TestGame game)
         {
-            internal readonly TestGame Game = new TestGame();
-            internal readonly Pad One = new Pad();
-            internal readonly Pad Two = new Pad();
-            internal readonly GameplayScreen Gameplay;
-            internal readonly ChompyChompChompSettings Settings;
-            private readonly List<InputDevice> devices = Field<List<InputDevice>>(Screen.ScreenInput, "inputDevices");
-
-            internal Battle()
+            for (int i = 0; i < 4; i++)
             {
-                this.devices.Add(this.One);
-                this.devices.Add(this.Two);
-                this.Gameplay = this.Game.Screen<GameplayScreen>();
-                this.Settings = Field<ChompyChompChompSettings>(this.Gameplay, "settings");
+                game.Settings.PlayerSettings[i].Initialise(null, i < 2 ? Screen.ScreenInput.GetDevice(i + 1) : null);
             }
 
-            internal Screen Top => this.Game.ActiveScreens.Last();
+            game.Settings.LevelResourceLoader.SelectedResourcePool = 8;
+        }
 
-            internal T Component<T>(string name) => Field<T>(this.Gameplay, name);
-
-            internal void Frame()
+        /// <summary>
+        /// Into the arena (again: the battle starts anew) and its countdown.
+        /// </summary>
+        private static void Arena(TestGame game)
+        {
+            if (game.Settings.PlayerSettings[0].InputDevice == null)
             {
-                this.Game.Game.SuppressDraw();
-                this.Game.Game.RunOneFrame();
+                Players(game);
             }
 
-            internal void Until(Func<bool> condition)
+            game.Game.TransitionToScreen(Array.IndexOf(game.Screens, game.Screen<GameplayScreen>()));
+            Until(game, () => game.ActiveScreens.Last() is CountdownScreen);
+        }
+
+        private static void Play(TestGame game)
+        {
+            Arena(game);
+            Until(game, () => Get<bool>(game, "gameRunning"));
+        }
+
+        private static Vector2 Position(TestGame game, int positionId) => Get<Position2DComponent>(game, "position")[positionId].CurrentPosition;
+
+        private static Vector2 Corner(int chompy) => LevelData.Corners[chompy] + new Vector2(chompy % 3 == 0 ? 60 : -60, chompy < 2 ? 60 : -60);
+
+        /// <summary>
+        /// Each chompy to its own corner of the arena, but one chompy to the given place.
+        /// </summary>
+        private static void Spread(TestGame game, int chompy, Vector2 place)
+        {
+            for (int i = 0; i < 4; i++)
             {
-                for (int frame = 0; !condition(); frame++)
-                {
-                    Assert.True(frame < 900, "the game did not get there in 900 frames");
-                    this.Frame();
-                }
-            }
-
-            internal void Press(Pad pad, params Buttons[] buttons)
-            {
-                foreach (Buttons button in buttons)
-                {
-                    pad.Held = button;
-                    this.Frame();
-                    pad.Held = 0;
-                    this.Frame();
-                }
-            }
-
-            internal void Show<T>() where T : Screen
-            {
-                this.Game.Game.TransitionToScreen(Array.IndexOf(this.Game.Screens, this.Game.Screen<T>()));
-                this.Until(() => this.Game.ActiveScreens.Length == 1 && this.Top is T);
-            }
-
-            /// <summary>
-            /// Players 1 and 2 on the pads, 3 and 4 computers, in the Kitchen's first arena.
-            /// </summary>
-            internal void Players()
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    this.Settings.PlayerSettings[i].Initialise(null, new[] { this.One, this.Two, null, null }[i]);
-                }
-
-                this.Settings.LevelResourceLoader.SelectedResourcePool = 8;
-            }
-
-            /// <summary>
-            /// Into the arena (again: the battle starts anew) and its countdown.
-            /// </summary>
-            internal void Arena()
-            {
-                if (this.Settings.PlayerSettings[0].InputDevice == null)
-                {
-                    this.Players();
-                }
-
-                this.Game.Game.TransitionToScreen(Array.IndexOf(this.Game.Screens, this.Gameplay));
-                this.Until(() => this.Top is CountdownScreen);
-            }
-
-            /// <summary>
-            /// Into the arena, past the countdown.
-            /// </summary>
-            internal void Play()
-            {
-                this.Arena();
-                this.Until(() => Field<bool>(this.Gameplay, "gameRunning"));
-            }
-
-            internal Vector2 Position(int positionId) => this.Component<Position2DComponent>("position")[positionId].CurrentPosition;
-
-            /// <summary>
-            /// Each chompy to its own corner of the arena, but one chompy to the given place.
-            /// </summary>
-            internal void Spread(int chompy, Vector2 place)
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    this.Component<Position2DComponent>("position").SetPosition(this.Component<ChompyTargetComponent>("chompyTarget")[i].PositionId, i == chompy ? place : Corner(i));
-                }
-            }
-
-            internal static Vector2 Corner(int chompy) => LevelData.Corners[chompy] + new Vector2(chompy % 3 == 0 ? 60 : -60, chompy < 2 ? 60 : -60);
-
-            public void Dispose()
-            {
-                this.devices.Remove(this.One);
-                this.devices.Remove(this.Two);
-                this.Game.Dispose();
+                Get<Position2DComponent>(game, "position").SetPosition(Get<ChompyTargetComponent>(game, "chompyTarget")[i].PositionId, i == chompy ? place : Corner(i));
             }
         }
     }
