@@ -16,7 +16,6 @@ using LorlaZa.SandwichComponents.Position2D;
 using LorlaZa.SandwichComponents.Sound;
 using LorlaZa.SandwichComponents.Text;
 using LorlaZa.SandwichFramework;
-using LorlaZa.SandwichFramework.Input;
 using LorlaZa.SandwichFramework.Resources;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
