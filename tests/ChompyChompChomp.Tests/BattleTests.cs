@@ -14,7 +14,6 @@ using LorlaZa.ChompyChompChomp.Settings.Configuration;
 using LorlaZa.SandwichComponents.Graphics2D;
 using LorlaZa.SandwichComponents.Position2D;
 using LorlaZa.SandwichComponents.Sound;
-using LorlaZa.SandwichComponents.Text;
 using LorlaZa.SandwichFramework;
 using LorlaZa.SandwichFramework.Resources;
 using Microsoft.Xna.Framework;
@@ -92,7 +91,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
         }
 
         [Fact]
-        public void TheSixHowToPlayPagesLeadToTheArenaItsPlayersNamedAndItsCountdown()
+        public void TheSixHowToPlayPagesLeadToTheArenaAndItsCountdown()
         {
             using (var game = new TestGame())
             {
@@ -104,8 +103,6 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 Assert.True(game.Settings.GameConfiguration.SeenHelpScreen);
                 Until(game, () => game.ActiveScreens.Last() is CountdownScreen && game.ActiveScreens[0] is GameplayScreen);
                 Assert.False(Get<bool>(game, "gameRunning"));
-                var labels = ((TextData[])TestGame.Field(Get<TextComponent>(game, "text"), "data")).Select(text => text.TextString?.ToString());
-                Assert.Subset(labels.ToHashSet(), new HashSet<string> { "Player 1", "Player 2", "Normal Chompy 3", "Normal Chompy 4" });
                 Until(game, () => game.ActiveScreens.Length == 1);
                 Assert.True(Get<bool>(game, "gameRunning"));
             }

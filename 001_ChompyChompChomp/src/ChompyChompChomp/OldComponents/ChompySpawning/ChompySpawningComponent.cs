@@ -75,7 +75,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompySpawning
 				chompyTargetId, floatyStuffId, spawnGraphicsId, spawnAnimationId));
 			Data[index].SpawnPointLevelCoordinateIndex = spawnPoints[index];
 			position.SetPosition(Data[index].PositionId, LevelData.LevelCoordinates[spawnPoints[index]]);
-			if (settings.PlayerSettings[index].PlayerType == PlayerType.Computer)
+			if (settings.PlayerSettings[index].PlayerType == PlayerType.Local)
 			{
 				floatyStuff.SpawnFloatyText(Data[index].FloatyStuffId,
 					settings.GameConfiguration.Difficulty + " " + settings.PlayerSettings[index].Name);
