@@ -23,7 +23,6 @@ using LorlaZa.ChompyChompChomp.Settings;
 using LorlaZa.ChompyChompChomp.Worlds.Evade;
 using LorlaZa.SandwichComponents.Text;
 using LorlaZa.SandwichFramework;
-using LorlaZa.SandwichFramework.Input.Pc;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -476,10 +475,6 @@ namespace LorlaZa.ChompyChompChomp.Tests
             this.Game.RunUntilShowing<EvadeGameOverScreen>();
         }
 
-        public void Dispose()
-        {
-            this.Game.Dispose();
-            ((KeyboardMenuGamePad)Screen.ScreenInput.GetDevice(0)).MenuMode = true; // as the game leaves it at its end, for the next game
-        }
+        public void Dispose() => this.Game.Dispose();
     }
 }
