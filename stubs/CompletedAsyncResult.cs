@@ -49,13 +49,7 @@ namespace LorlaZa.Stubs
 
         internal static T End<T>(IAsyncResult asyncResult) where T : class
         {
-            var completed = asyncResult as CompletedAsyncResult;
-            if (completed == null)
-            {
-                throw new ArgumentException("The IAsyncResult did not come from the matching Begin call.", nameof(asyncResult));
-            }
-
-            return (T)completed.result;
+            return (T)((CompletedAsyncResult)asyncResult).result;
         }
     }
 }

@@ -56,12 +56,6 @@ namespace Microsoft.Xna.Framework.Media
 
         internal void Play(Video video)
         {
-            this.ThrowIfDisposed();
-            if (video == null)
-            {
-                throw new ArgumentNullException(nameof(video));
-            }
-
             this.video = video;
             this.clock.Restart();
             this.state = MediaState.Playing;
@@ -69,7 +63,6 @@ namespace Microsoft.Xna.Framework.Media
 
         internal void Pause()
         {
-            this.ThrowIfDisposed();
             if (this.State == MediaState.Playing)
             {
                 this.clock.Stop();
@@ -79,7 +72,6 @@ namespace Microsoft.Xna.Framework.Media
 
         internal void Resume()
         {
-            this.ThrowIfDisposed();
             if (this.state == MediaState.Paused)
             {
                 this.clock.Start();
@@ -90,7 +82,6 @@ namespace Microsoft.Xna.Framework.Media
         /// <summary>The current frame: always black, the video's size. Null before a video is played or without a GraphicsDevice.</summary>
         internal Texture2D GetTexture()
         {
-            this.ThrowIfDisposed();
             GraphicsDevice graphicsDevice = this.video?.GraphicsDeviceService?.GraphicsDevice;
             if (graphicsDevice == null)
             {
@@ -121,14 +112,6 @@ namespace Microsoft.Xna.Framework.Media
                 this.IsDisposed = true;
             }
         }
-
-        private void ThrowIfDisposed()
-        {
-            if (this.IsDisposed)
-            {
-                throw new ObjectDisposedException(nameof(VideoPlayer));
-            }
-        }
     }
 }
 
@@ -150,11 +133,6 @@ namespace Microsoft.Xna.Framework.Content
             int durationMilliseconds = input.ReadInt32();
             int width = input.ReadInt32();
             int height = input.ReadInt32();
-            if (durationMilliseconds < 0 || width <= 0 || height <= 0)
-            {
-                throw new ContentLoadException("The video in " + input.AssetName + " has a bad duration or size.");
-            }
-
             var graphicsDeviceService =
                 (IGraphicsDeviceService)input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService));
             return new Video(graphicsDeviceService, TimeSpan.FromMilliseconds(durationMilliseconds), width, height);

@@ -35,11 +35,6 @@ namespace Microsoft.Xna.Framework.Storage
 
         internal IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
-            if (string.IsNullOrEmpty(displayName))
-            {
-                throw new ArgumentException("A container needs a name.", nameof(displayName));
-            }
-
             return CompletedAsyncResult.Complete(new StorageContainer(Path.Combine(GetRoot(), displayName)), callback, state);
         }
 
@@ -63,7 +58,6 @@ namespace Microsoft.Xna.Framework.Storage
     internal sealed class StorageContainer : IDisposable
     {
         private readonly string path;
-        private bool disposed;
 
         internal StorageContainer(string path)
         {
@@ -90,21 +84,10 @@ namespace Microsoft.Xna.Framework.Storage
 
         public void Dispose()
         {
-            this.disposed = true;
         }
 
         private string GetFilePath(string file)
         {
-            if (this.disposed)
-            {
-                throw new ObjectDisposedException(nameof(StorageContainer));
-            }
-
-            if (string.IsNullOrEmpty(file))
-            {
-                throw new ArgumentException("A file needs a name.", nameof(file));
-            }
-
             return Path.Combine(this.path, file);
         }
     }

@@ -12,8 +12,6 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
     /// </summary>
     internal sealed class LeaderboardMenuItem
     {
-        #region Constants
-
         /// <summary>
         /// The distance between two rows.
         /// </summary>
@@ -35,10 +33,6 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
         /// The time the cursor is shown, then hidden, in seconds.
         /// </summary>
         private const float CursorTime = 0.5f;
-
-        #endregion
-
-        #region Fields
 
         /// <summary>
         /// The settings.
@@ -97,10 +91,6 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
         /// </summary>
         private float typingTime;
 
-        #endregion
-
-        #region Construction
-
         /// <summary>
         /// Initializes a new instance of the LeaderboardMenuItem class.
         /// </summary>
@@ -143,18 +133,10 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
             }
         }
 
-        #endregion
-
-        #region Properties
-
         /// <summary>
         /// Gets a value indicating whether names are being typed in this row.
         /// </summary>
         internal bool TextBoxVisible { get; private set; }
-
-        #endregion
-
-        #region Methods
 
         /// <summary>
         /// Shows a leaderboard; the row of its new score takes names.
@@ -295,7 +277,5 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
             this.text.SetFont(this.scoreText, value);
             this.text.CalculateMeasurements(this.rankText);
         }
-
-        #endregion
     }
 }

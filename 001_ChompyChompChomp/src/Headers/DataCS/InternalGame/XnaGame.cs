@@ -41,7 +41,7 @@ namespace LorlaZa.SandwichFramework.InternalGame
                                     PreferredBackBufferWidth = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width, 
                                     PreferredBackBufferHeight = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height,
                                     PreferredDepthStencilFormat = DepthFormat.Depth24Stencil8, 
-                                    PreferMultiSampling = false, // MonoGame asks for 32 samples and fails where the driver has fewer; the screens draw to render targets, so the back buffer gains nothing from it
+                                    PreferMultiSampling = false,
                                     IsFullScreen = true
                                 };
             this.IsFixedTimeStep = true;

@@ -1,10 +1,10 @@
-using LorlaZa.ChompyChompChomp.Components.Client.Animation;
-using LorlaZa.ChompyChompChomp.Components.Client.Graphics;
-using LorlaZa.ChompyChompChomp.Framework;
-using Microsoft.Xna.Framework;
-
 namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 {
+    using Client.Animation;
+    using Client.Graphics;
+    using Framework;
+    using Microsoft.Xna.Framework;
+
     /// <summary>
     /// The data of a player's chompy: its graphics and what is shown of it.
     /// </summary>
