@@ -20,9 +20,9 @@ namespace LorlaZa.ChompyChompChomp.Worlds.Evade
                        PickUpData[] pickUpData)
         {
             Blocks = blocks;
-            BlockCollisions = new LevelBlock[blockCollisions.Length];
+            BlockCollisions = new LevelBlock[blockCollisions.Length / 2];
             for (var i = 0; i < blockCollisions.Length; i += 2)
-                BlockCollisions[i] = new LevelBlock(LevelData.LevelCoordinates[blockCollisions[i]],
+                BlockCollisions[i / 2] = new LevelBlock(LevelData.LevelCoordinates[blockCollisions[i]],
                                                     LevelData.LevelCoordinates[blockCollisions[i + 1]]);
             PickUpPoints = pickUpPoints;
             SpawnPoints = spawnPoints;
