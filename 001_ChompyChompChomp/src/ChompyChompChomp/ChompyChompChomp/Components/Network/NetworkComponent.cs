@@ -213,11 +213,14 @@ namespace LorlaZa.ChompyChompChomp.Components.Network
 						short score;
 						byte scoreMultiplierIndex;
 
-						byte scoringId = settings.NetworkManager.PacketReader.ReadByte();
-						score = settings.NetworkManager.PacketReader.ReadInt16();
-						scoreMultiplierIndex = settings.NetworkManager.PacketReader.ReadByte();
+						for (int i = 0; i < totalPlayers; i++)
+						{
+							byte scoringId = settings.NetworkManager.PacketReader.ReadByte();
+							score = settings.NetworkManager.PacketReader.ReadInt16();
+							scoreMultiplierIndex = settings.NetworkManager.PacketReader.ReadByte();
 
-						scoring.UpdateScore(scoringId, score, scoreMultiplierIndex);
+							scoring.UpdateScore(scoringId, score, scoreMultiplierIndex);
+						}
 					}
 					else if (messageType == (byte) MultiplayerMessageType.ChompyChomped)
 					{
