@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using LorlaZa.ChompyChompChomp.Components.Server.BlobbidyCount;
+using LorlaZa.ChompyChompChomp.Components.Server.ChompPauseTrigger;
 using LorlaZa.ChompyChompChomp.Components.Server.ChompingTarget;
 using LorlaZa.ChompyChompChomp.Components.Server.ChompingVictim;
 using LorlaZa.ChompyChompChomp.Components.Server.HumanController;
@@ -72,6 +73,24 @@ namespace LorlaZa.ChompyChompChomp.Tests
                     Assert.InRange(Math.Abs(arcade.Position(chompy).X - position.X), 50f, 200f);
                     Assert.Equal(otherPosition, arcade.Position(other));
                 }
+
+                // Both chomping at once: the clock stops for the chomp pause, and runs again after it.
+                int count = arcade.Blobbidies;
+                arcade.StepUntil(() =>
+                {
+                    var taken = new List<EntityId>();
+                    for (int i = 0; i < 2; i++)
+                    {
+                        int target = arcade.Data.Get<ChompingTargetData>(arcade.Player(i)).Data.TargetType1;
+                        taken.Add(arcade.All<ChompingVictimData>().First(v => v.Data.Type == target && !taken.Contains(v.Data.EntityId)).Data.EntityId);
+                        arcade.Position(arcade.Player(i)) = arcade.Position(taken[i]);
+                    }
+
+                    arcade.Step();
+                    return arcade.Blobbidies <= count - 2;
+                });
+                arcade.StepUntil(() => arcade.WorldData<ChompPauseData>().Data.TimeRemaining <= 0f);
+                Assert.True(arcade.Timer.Running);
             }
         }
 
@@ -454,6 +473,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 return this.Blobbidies == 0;
             });
             this.Step();
+            this.StepUntil(() => this.WorldData<ChompPauseData>().Data.TimeRemaining <= 0f); // a chompy walks to the wave end spot after the chomp pause
         }
 
         // Walks each chompy onto its wave end spot, and steps until the wave ends.

@@ -28,7 +28,10 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.ChompPauseTrigger
                     if (chompingData.Data.Chomped > 0)
                     {
                         playerTimerData = GameData.Get<TimerData>(GameData.WorldEntityId);
-                        chompPauseDataItem.Data.TimerRunningValue = playerTimerData.Data.Running;
+                        if (chompPauseDataItem.Data.TimeRemaining <= 0f)
+                        {
+                            chompPauseDataItem.Data.TimerRunningValue = playerTimerData.Data.Running;
+                        }
                         playerTimerData.Data.Running = false;
                         chompPauseDataItem.Data.TimeRemaining = 0.1f;
                         chompPauseDataItem.Data.Triggered = true;
