@@ -45,6 +45,7 @@ namespace LorlaZa.ChompyChompChomp.Tests
                 DateTime today = DateTime.Now.Date;
                 Assert.False(new LevelDescription("T", "L", "P", 1, true, today.AddDays(1), today.AddDays(2)).Active);
                 Assert.True(new LevelDescription("T", "L", "P", 1, true, today.AddMonths(-1), today.AddMonths(1)).Active);
+                Assert.True(new LevelDescription("T", "L", "P", 1, true, today.AddMonths(-1), today).Active); // all through its last day
             }
         }
 

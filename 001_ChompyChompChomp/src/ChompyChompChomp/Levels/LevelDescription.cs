@@ -19,7 +19,7 @@ namespace LorlaZa.ChompyChompChomp.Levels
             ResourcePool = resourcePool;
             Trial = trial;
 
-            DateTime date = DateTime.Now;
+            DateTime date = DateTime.Today;
 
             DateTime startDate = new DateTime(date.Year, activeStartDate.Month, activeStartDate.Day);
             DateTime endDate = new DateTime(date.Year, activeEndDate.Month, activeEndDate.Day);
