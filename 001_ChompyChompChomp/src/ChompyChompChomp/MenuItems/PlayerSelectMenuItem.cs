@@ -272,6 +272,7 @@ namespace LorlaZa.ChompyChompChomp.MenuItems
 
             InputDevice = null;
             NetworkGamer = null;
+            signedIn = false;
             text.SetVisible(readyText, false);
             text.SetVisible(joinText, true);
             readyTimeRemaining = 0.0f;
