@@ -123,8 +123,6 @@ namespace LorlaZa.ChompyChompChomp.Components.ArtificialIntelligence {
                             // Found a new path to another node, but see if we haven't yet got a target node in sight
                             if (lowestIndirectPath < float.PositiveInfinity) {
                                 visibilityGraph[i][j] = visibilityGraph[j][i] = lowestIndirectPath;
-                            }
-                            else {
                                 hasConnectedEveryNode = true;
                             }
                         }

@@ -198,9 +198,6 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ArtificialIntelligence
 							if (distance < float.PositiveInfinity)
 							{
 								waypointDistances[startPoint][endPoint] = waypointDistances[endPoint][startPoint] = distance;
-							}
-							else
-							{
 								needAnother = true;
 							}
 						}
@@ -293,7 +290,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ArtificialIntelligence
 						}
 						else
 						{
-							if (EndPointIsVisible(callingPlayerPosition, otherPlayerPosition))
+							if (EndPointIsVisible(callingPlayerPosition, otherPlayerPosition) || navigationNodes.Length == 0)
 							{
 								localData[index].PreviousAcceleration = otherPlayerPosition - callingPlayerPosition;
 							}
