@@ -341,9 +341,9 @@ namespace LorlaZa.ChompyChompChomp.Screens
                     {
                         if (settings.NetworkManager.InSession)
                         {
-                            bool canAdd = true;
-                            XBoxGamePad pad = (XBoxGamePad)inputDevice;
-                            SignedInGamer signedInGamer = Gamer.SignedInGamers[pad.PlayerIndex];
+                            XBoxGamePad pad = inputDevice as XBoxGamePad;
+                            bool canAdd = pad != null;
+                            SignedInGamer signedInGamer = canAdd ? Gamer.SignedInGamers[pad.PlayerIndex] : null;
                             foreach (LocalNetworkGamer i in settings.NetworkManager.Session.LocalGamers)
                             {
                                 if (i.SignedInGamer == signedInGamer)
