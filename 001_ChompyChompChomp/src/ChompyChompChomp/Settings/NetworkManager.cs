@@ -108,7 +108,8 @@ namespace LorlaZa.ChompyChompChomp.Settings
             {
                 if (this.availableSessions.Count == 0)
                 {
-                    this.sessions.Dispose();
+                    if (this.sessions != null)
+                        this.sessions.Dispose();
                     this.SearchingForSession = false;
                     this.searchingFinished = false;
                 }
