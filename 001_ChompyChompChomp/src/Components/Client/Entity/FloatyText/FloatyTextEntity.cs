@@ -132,6 +132,8 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.FloatyText
                     else
                         destroyQueue.Enqueue(item);
                 }
+                else
+                    destroyQueue.Enqueue(item);
             }
 
             while (destroyQueue.Count > 0)
