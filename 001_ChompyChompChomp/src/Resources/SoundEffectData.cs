@@ -70,8 +70,11 @@ namespace LorlaZa.SandwichFramework.Resources
                     SoundEffectInstances[instance] = null;
                     }
                 }
-            SoundEffect.Dispose();
-            SoundEffect = null;
+            if (SoundEffect != null)
+                {
+                SoundEffect.Dispose();
+                SoundEffect = null;
+                }
             }
         }
     }

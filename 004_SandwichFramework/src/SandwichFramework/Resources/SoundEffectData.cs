@@ -71,8 +71,11 @@ namespace LorlaZa.SandwichFramework.Resources
                     this.SoundEffectInstances[i] = null;
                 }
             }
-            this.SoundEffect.Dispose();
-            this.SoundEffect = null;
+            if (this.SoundEffect != null)
+            {
+                this.SoundEffect.Dispose();
+                this.SoundEffect = null;
+            }
         }
     }
 }
