@@ -218,10 +218,13 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                     }
                     else if (packetType == NetworkPacketType.UpdateScore)
                     {
-                        var scoreId = settings.NetworkManager.PacketReader.ReadByte();
-                        short score = settings.NetworkManager.PacketReader.ReadInt16();
-                        byte scoreMultiplierIndex = settings.NetworkManager.PacketReader.ReadByte();
-                        scoring.UpdateScore(scoreId, score, scoreMultiplierIndex);
+                        while (settings.NetworkManager.PacketReader.Position < settings.NetworkManager.PacketReader.Length)
+                        {
+                            var scoreId = settings.NetworkManager.PacketReader.ReadByte();
+                            short score = settings.NetworkManager.PacketReader.ReadInt16();
+                            byte scoreMultiplierIndex = settings.NetworkManager.PacketReader.ReadByte();
+                            scoring.UpdateScore(scoreId, score, scoreMultiplierIndex);
+                        }
                     }
                     else if (packetType == NetworkPacketType.Chomped)
                     {
