@@ -50,7 +50,7 @@ namespace LorlaZa.SandwichComponents.Entities
                 labels.Add(-1);
             }
 
-            int sprite = graphics.Add(buttonTexture, Vector2.Zero, 0);
+            int sprite = graphics.Add(buttonTexture, position, 0);
             graphics.SetScale(sprite, scale);
             sprites.Add(sprite);
             SetPosition(labelPosition, sprite);
@@ -149,6 +149,11 @@ namespace LorlaZa.SandwichComponents.Entities
             {
                 TextData textData = text[textId];
                 textOffset = textData.Measurements.X/2;
+            }
+
+            if (textId == -1)
+            {
+                return;
             }
 
             TextData labelData = text[textId];
