@@ -129,7 +129,7 @@ namespace LorlaZa.SandwichFramework.Input.Pc
 				}
 			}
 			Vector2 left = new Vector2(ReadAxis(joystickState.X, 0), -ReadAxis(joystickState.Y, 1));
-			Vector2 right = new Vector2(ReadAxis(joystickState.RotationX, 2), ReadAxis(joystickState.RotationY, 3));
+			Vector2 right = new Vector2(ReadAxis(joystickState.RotationX, 2), -ReadAxis(joystickState.RotationY, 3));
 			if (Math.Abs(left.X) < 0.5f)
 			{
 				left.X = 0f;
@@ -151,6 +151,10 @@ namespace LorlaZa.SandwichFramework.Input.Pc
 
 		private float ReadAxis(float state, int index)
 		{
+			if (axisMin[index] == 0f && axisMax[index] == 0f)
+			{
+				return 0f;
+			}
 			return state < axisCentre[index] ? (axisCentre[index] - state)/axisMin[index] : (state - axisCentre[index])/axisMax[index];
 		}
 
