@@ -8,9 +8,9 @@ namespace LorlaZa.SandwichComponents.SpriteSheetAnimation
     {
         private readonly int frameHeight;
         private readonly int frameWidth;
-        private readonly Rectangle[] frames;
+        private Rectangle[] frames;
 
-        internal readonly ReadOnlyCollection<Rectangle> InternalFrames;
+        internal ReadOnlyCollection<Rectangle> InternalFrames;
         internal readonly int InternalGraphicsId;
         internal int InternalCurrentFrame;
         internal float InternalElapsedTime;
@@ -56,8 +56,16 @@ namespace LorlaZa.SandwichComponents.SpriteSheetAnimation
 
         internal void SetTextureArea(Rectangle value)
         {
-            CalculateFrames(frames, frameWidth, frameHeight, value.Width / frameWidth, value.Height / frameHeight, value.X,
+            int horizontalFrames = value.Width / frameWidth;
+            int verticalFrames = value.Height / frameHeight;
+            frames = new Rectangle[horizontalFrames * verticalFrames];
+            CalculateFrames(frames, frameWidth, frameHeight, horizontalFrames, verticalFrames, value.X,
                 value.Y);
+            InternalFrames = new ReadOnlyCollection<Rectangle>(frames);
+            if (InternalCurrentFrame >= frames.Length)
+            {
+                InternalCurrentFrame = 0;
+            }
         }
 
         private static void CalculateFrames(Rectangle[] frames, int frameWidth, int frameHeight, int horizontalFrames,

@@ -19,7 +19,7 @@ namespace LorlaZa.SandwichComponents.SpriteSheetAnimation
     {
         #region Fields
 
-        internal readonly ReadOnlyCollection<Rectangle> InternalFrames;
+        internal ReadOnlyCollection<Rectangle> InternalFrames;
 
         internal readonly Int32 InternalGraphicsId;
 
@@ -35,7 +35,7 @@ namespace LorlaZa.SandwichComponents.SpriteSheetAnimation
 
         private readonly Int32 frameWidth;
 
-        private readonly Rectangle[] frames;
+        private Rectangle[] frames;
 
         #endregion
 
@@ -115,9 +115,17 @@ namespace LorlaZa.SandwichComponents.SpriteSheetAnimation
 
         internal void SetTextureArea(Rectangle value)
         {
-            SpriteSheetAnimationData.CalculateFrames(this.frames, this.frameWidth, this.frameHeight,
-                                                     value.Width/this.frameWidth, value.Height/this.frameHeight,
-                                                     value.X, value.Y);
+            Int32 horizontalFrames = value.Width/this.frameWidth;
+            Int32 verticalFrames = value.Height/this.frameHeight;
+
+            this.frames = new Rectangle[horizontalFrames*verticalFrames];
+            SpriteSheetAnimationData.CalculateFrames(this.frames, this.frameWidth, this.frameHeight, horizontalFrames,
+                                                     verticalFrames, value.X, value.Y);
+            this.InternalFrames = new ReadOnlyCollection<Rectangle>(this.frames);
+            if (this.InternalCurrentFrame >= this.frames.Length)
+            {
+                this.InternalCurrentFrame = 0;
+            }
         }
 
         private static void CalculateFrames(Rectangle[] frames, Int32 frameWidth, Int32 frameHeight,
