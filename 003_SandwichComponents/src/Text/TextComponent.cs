@@ -47,12 +47,16 @@ namespace LorlaZa.SandwichComponents.Text
                 n /= 10;
                 digits++;
             }
-            while (n > 0);
+            while (n != 0);
+            if (value < 0)
+            {
+                Data[id].TextString.Append('-');
+            }
             int currentLength = Data[id].TextString.Length;
             Data[id].TextString.Length += digits;
             while (digits > 0)
             {
-                Data[id].TextString[--digits + currentLength] = Digits[value % 10];
+                Data[id].TextString[--digits + currentLength] = Digits[System.Math.Abs(value % 10)];
                 value /= 10;
             }
             Data[id].CalculateMeasurements();

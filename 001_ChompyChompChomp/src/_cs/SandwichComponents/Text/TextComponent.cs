@@ -58,12 +58,16 @@ namespace LorlaZa.SandwichComponents.Text
 			{
 				unused /= 10;
 				length++;
-			} while (unused > 0);
+			} while (unused != 0);
+			if (value < 0)
+			{
+				Data[id].TextString.Append('-');
+			}
 			int start = Data[id].TextString.Length;
 			Data[id].TextString.Length += length;
 			while (length > 0)
 			{
-				Data[id].TextString[--length + start] = Digits[value%10];
+				Data[id].TextString[--length + start] = Digits[System.Math.Abs(value%10)];
 				value /= 10;
 			}
 			Data[id].CalculateMeasurements();
