@@ -11,19 +11,19 @@ namespace LorlaZa.ChompyChompChomp.Levels
         public LevelDescriptionData(BinaryReader reader)
         {
             // read Levels data
-            var numberOfLeves = reader.ReadInt32();
-            Levels = new LevelDescription[numberOfLeves];
-            for (var i = 0; i < numberOfLeves; ++i)
+            var levelCount = reader.ReadInt32();
+            Levels = new LevelDescription[levelCount];
+            for (var i = 0; i < levelCount; ++i)
             {
-                var levelName = reader.ReadString();
+                var theme = reader.ReadString();
                 var locked = reader.ReadBoolean();
-                var description = reader.ReadString();
-                var soundTrack = reader.ReadString();
-                var playLastTime = new DateTime(reader.ReadInt64());
-                var previousPlayLastTime = new DateTime(reader.ReadInt64());
-                var previousScore = reader.ReadInt32();
+                var name = reader.ReadString();
+                var previewTexture = reader.ReadString();
+                var activeStartDate = new DateTime(reader.ReadInt64());
+                var activeEndDate = new DateTime(reader.ReadInt64());
+                var resourcePool = reader.ReadInt32();
 
-                Levels[i] = new LevelDescription(levelName, description, soundTrack, previousScore, locked, playLastTime, previousPlayLastTime);
+                Levels[i] = new LevelDescription(theme, name, previewTexture, resourcePool, locked, activeStartDate, activeEndDate);
             }
         }
 
