@@ -27,10 +27,10 @@ namespace LorlaZa.ChompyChompChomp.Screens
         private readonly ScreenTransition exit;
         private readonly ScreenTransition fullFeatures;
         private readonly Graphics2DComponent graphics;
-        private readonly ScreenTransition localMultiplayer;
+        private readonly ScreenTransition arcade;
         private readonly MenuComponent menu;
         private readonly int menuSound;
-        private readonly ScreenTransition onlineMultiplayer;
+        private readonly ScreenTransition battle;
         private readonly ScreenTransition options;
         private readonly ScreenTransition preview;
         private readonly int recommendButton;
@@ -47,12 +47,12 @@ namespace LorlaZa.ChompyChompChomp.Screens
         private PlayerIndex playerPressingButton;
         private bool signingIn;
 
-        internal MainMenuScreen(ResourcePool resourcePool, ChompyChompChompSettings settings, ScreenTransition localMultiplayer, ScreenTransition onlineMultiplayer, ScreenTransition preview, ScreenTransition fullFeatures, ScreenTransition options, ScreenTransition credits, ScreenTransition exit, ScreenTransition back, ScreenTransition demo)
+        internal MainMenuScreen(ResourcePool resourcePool, ChompyChompChompSettings settings, ScreenTransition arcade, ScreenTransition battle, ScreenTransition preview, ScreenTransition fullFeatures, ScreenTransition options, ScreenTransition credits, ScreenTransition exit, ScreenTransition back, ScreenTransition demo)
         {
             this.demo = demo;
             this.settings = settings;
-            this.localMultiplayer = localMultiplayer;
-            this.onlineMultiplayer = onlineMultiplayer;
+            this.arcade = arcade;
+            this.battle = battle;
             this.preview = preview;
             this.fullFeatures = fullFeatures;
             this.options = options;
@@ -119,7 +119,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
                     settings.LevelResourceLoader.SelectedResourcePool = 22;
                     sound.Play(advanceSound);
-                    onlineMultiplayer.Transition();
+                    battle.Transition();
                 }
                 else if (menu.SelectedItem == 1)
                 {
@@ -128,7 +128,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
                     settings.LevelResourceLoader.SelectedResourcePool = 22;
                     sound.Play(advanceSound);
-                    localMultiplayer.Transition();
+                    arcade.Transition();
                 }
                 else if (menu.SelectedItem == 2)
                 {
