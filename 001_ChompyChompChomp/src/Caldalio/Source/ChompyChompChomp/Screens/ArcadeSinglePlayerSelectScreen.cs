@@ -174,7 +174,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                 }
             }
 
-            if (Input.ButtonPressed(XnaButtons.A, out InputDevice unavailable))
+            if (Input.ButtonPressed(XnaButtons.A, out InputDevice joiningDevice))
             {
                 this.demoTimeout = 0.0f;
 
@@ -183,7 +183,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
                 foreach (var menuItem in this.menuItems)
                 {
-                    if (menuItem.InputDevice == unavailable)
+                    if (menuItem.InputDevice == joiningDevice)
                     {
                         joining = false;
                     }
@@ -197,7 +197,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                     {
                         this.sound.Play(this.characterJoinSound);
 
-                        this.menuItems[id].Join(unavailable);
+                        this.menuItems[id].Join(joiningDevice);
                         this.menuItems[id].Ready = true;
                     }
                 }
