@@ -105,7 +105,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                 this.timeSinceLastCount += elapsedTime;
                 while (this.timeSinceLastCount > CountdownScreen.TimeOfNextCount)
                 {
-                    this.timeSinceLastCount -= 1;
+                    this.timeSinceLastCount -= CountdownScreen.TimeOfNextCount;
                     if (this.countIndex == this.countString.Length)
                     {
                         this.resume.Transition();
