@@ -134,9 +134,9 @@ namespace LorlaZa.ChompyChompChomp
 				1, resourcePool => new MultiplayerScreen(
 					resourcePool,
                     settings,
-                    screens.TransitionToScreen(typeof(MainMenuScreen)), 
+                    screens.TransitionToScreen(typeof(MainMenuScreen)),                     //If cancel/hit the back button
                     screens.TransitionToScreen(typeof(LevelSelectScreen)),
-                    screens.TransitionToScreen(typeof(MultiplayerSelectScreen)),            //If cancel/hit the back button
+                    screens.TransitionToScreen(typeof(MultiplayerSelectScreen)),
                     screens.TransitionToScreen(typeof(MainMenuScreen))));
 
 			// Options about game/controls
