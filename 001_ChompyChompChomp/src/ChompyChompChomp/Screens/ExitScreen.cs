@@ -42,7 +42,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             this.retreatSound = this.sound.Add("Audio/Retreat");
             this.menuSound = this.sound.Add("Audio/Pip", 5);
 
-            int background = this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            int background = this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             Color backgroundColour = new Color(ExitAlpha, ExitAlpha, ExitAlpha, ExitAlpha);
             this.graphics.SetColour(background, backgroundColour);
 

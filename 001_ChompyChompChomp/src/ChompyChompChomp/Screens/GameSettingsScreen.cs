@@ -174,7 +174,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             #region Graphics
 
             //Background
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
             #endregion Graphics
 

@@ -184,7 +184,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             this.retreatSound = this.sound.Add("Audio/Menu/Retreat");
             this.menuTickSound = this.sound.Add("Audio/Menu/Tick", 4);
 
-            this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             this.graphics.Add(
                 "Textures/WinScreenArcade/LeaderboardShort", 
                 new Vector2(resourcePool.ScreenBounds.Width * 0.5f, resourcePool.ScreenBounds.Height * 0.55f), 

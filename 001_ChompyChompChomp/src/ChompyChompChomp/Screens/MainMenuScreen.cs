@@ -66,7 +66,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             advanceSound = sound.Add("Audio/Advance");
             retreatSound = sound.Add("Audio/Retreat");
             menuSound = sound.Add("Audio/Pip");
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             buyFullGame = graphics.Add("Textures/BuyOverlay", new Vector2(resourcePool.ScreenBounds.Width * 0.72f, resourcePool.ScreenBounds.Height * 0.26f), 0);
             xboxButtonFactory = new XBoxButtonFactory(graphics, text);
             var x = resourcePool.ScreenBounds.Width * 0.325f;

@@ -98,7 +98,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             characterJoinSound = sound.Add("Audio/CharSelect", 8);
             menuTickSound = sound.Add("Audio/Tick", 16);
 
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
             float leftMargin = resourcePool.ScreenBounds.Width * 0.34f;
             float rightMargin = resourcePool.ScreenBounds.Width * 0.66f;

@@ -46,7 +46,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             retreatSound = sound.Add("Audio/Retreat");
             menuSound = sound.Add("Audio/Pip", 5);
             menuTickSound = sound.Add("Audio/Tick");
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             text.Add("Fonts/MenuFontDark", "Settings", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height * 0.15f));
 
             volumeOptions = new[] { "0", "10", "20", "30", "40", "50", "60", "70", "80", "90", "100" };

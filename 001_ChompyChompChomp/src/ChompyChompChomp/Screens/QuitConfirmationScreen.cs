@@ -46,7 +46,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             retreatSound = sound.Add("Audio/Menu/Retreat");
             menuSound = sound.Add("Audio/Menu/Pip", 5);
 
-            int overlay = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            int overlay = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             graphics.SetColour(overlay, new Color(ExitAlpha, ExitAlpha, ExitAlpha, ExitAlpha));
 
             text.Add("Fonts/MenuFontDark", "Quitting will end the session",

@@ -36,7 +36,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             advanceSound = sound.Add("Audio/Advance");
             retreatSound = sound.Add("Audio/Retreat");
 
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
             screens = new[]
                 {

@@ -79,7 +79,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             this.advanceSound = this.sound.Add("Audio/Advance");
 
-            this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             this.graphics.Add("Textures/TitleScreenBackground",
                               new Vector2(resourcePool.ScreenBounds.Width * 0.45f,
                                           resourcePool.ScreenBounds.Height * 0.335f), 0.8f);

@@ -77,7 +77,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             this.text.Add(@"Fonts/MenuFontDark", @"Single Player", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height * 0.15f));
 
-            this.graphics.Add(@"Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            this.graphics.Add(@"Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
             this.xboxButtonFactory = new XBoxButtonFactory(this.graphics, this.text);
 

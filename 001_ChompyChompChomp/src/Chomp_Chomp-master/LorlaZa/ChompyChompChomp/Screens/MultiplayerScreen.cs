@@ -53,7 +53,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             retreatSound = sound.Add("Audio/Retreat");
             menuSound = sound.Add("Audio/Pip");
 
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
             text.Add("Fonts/MenuFontDark", "Online Battle",
                      new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height * 0.15f));
