@@ -93,12 +93,12 @@ namespace LorlaZa.ChompyChompChomp.Screens
             if (Input.ButtonPressed(Buttons.B, Buttons.Back, out device))
             {
                 this.demoTimeout = 0.0f;
-                var anyReady = true;
+                var noneReady = true;
                 foreach (var item in this.menuItems)
                 {
                     if (item.Ready)
                     {
-                        anyReady = false;
+                        noneReady = false;
                         if (item.InputDevice == device)
                         {
                             this.sound.Play(this.retreatSound);
@@ -108,7 +108,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                     }
                 }
 
-                if (device is KeyboardMenuGamePad || anyReady)
+                if (device is KeyboardMenuGamePad || noneReady)
                 {
                     foreach (var item in this.menuItems)
                     {
