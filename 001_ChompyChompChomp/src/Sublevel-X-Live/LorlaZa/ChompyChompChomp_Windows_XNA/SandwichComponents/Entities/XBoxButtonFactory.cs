@@ -36,14 +36,14 @@ namespace LorlaZa.SandwichComponents.Entities
         internal int Create(string buttonTexture, bool gamePad, Buttons button, Vector2 position, Vector2 scale,
                             string spriteFont, string label)
         {
-            int location = sprites.Count;
+            int id = sprites.Count;
             float xOffset = 80 * scale.X;
-            int labelPosition = -1;
+            int labelId = -1;
 
             if (label != null)
             {
-                labelPosition = text.Add(spriteFont, label, new Vector2(position.X + xOffset/2, position.Y), scale);
-                labels.Add(labelPosition);
+                labelId = text.Add(spriteFont, label, new Vector2(position.X + xOffset/2, position.Y), scale);
+                labels.Add(labelId);
             }
             else
             {
@@ -53,7 +53,7 @@ namespace LorlaZa.SandwichComponents.Entities
             int sprite = graphics.Add(buttonTexture, position, 0);
             graphics.SetScale(sprite, scale);
             sprites.Add(sprite);
-            SetPosition(labelPosition, sprite);
+            SetPosition(labelId, sprite);
 
             switch (button)
             {
@@ -97,7 +97,7 @@ namespace LorlaZa.SandwichComponents.Entities
                     throw new NotSupportedException("Button is not supported.");
             }
 
-            return location;
+            return id;
         }
 
         internal void SetAlpha(int id, float value)
