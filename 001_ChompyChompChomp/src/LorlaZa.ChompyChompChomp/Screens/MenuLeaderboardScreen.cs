@@ -184,14 +184,14 @@ namespace LorlaZa.ChompyChompChomp.Screens
             this.arrowRightId = this.graphics.Add("Textures/SelectionArrows", new Vector2(this.resourcePool.ScreenBounds.Width * 0.9f, this.resourcePool.ScreenBounds.Height * 0.5f), 0f);
             this.graphics.SetSourceRectangle(this.arrowRightId, new Rectangle(230, 0, 115, 100));
             
-            this.singlePlayerleaderBoardItems = new List<LeaderboardMenuItem>(20);
-            this.multiPlayerleaderBoardItems = new List<LeaderboardMenuItem>(20);
+            this.singlePlayerleaderBoardItems = new List<LeaderboardMenuItem>(LeaderBoard.NumberOfItems);
+            this.multiPlayerleaderBoardItems = new List<LeaderboardMenuItem>(LeaderBoard.NumberOfItems);
 
             Vector2 menuItemPos = new Vector2(
                 resourcePool.ScreenBounds.Width * 0.5f,
                 resourcePool.ScreenBounds.Height * 0.525f - resourcePool.Get<TextureData>("Textures/LeaderboardLong").Height / 2f + 7f + 25f);
 
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < LeaderBoard.NumberOfItems; i++)
             {
                 singlePlayerleaderBoardItems.Add(new LeaderboardMenuItem(this.settings, this.graphics, this.text, "Fonts/MenuFontDark", "Fonts/WhiteUnderlay", menuItemPos, i + 1, i % 2 == 0));
                 multiPlayerleaderBoardItems.Add(new LeaderboardMenuItem(this.settings, this.graphics, this.text, "Fonts/MenuFontDark", "Fonts/WhiteUnderlay", menuItemPos, i + 1, i % 2 == 0));
@@ -314,7 +314,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             graphics.SetPosition(multiPlayerScrollBar, new Vector2(multiPlayerLeaderBoardPosition + 432f, multiPlayerScrollBarHeight + scrollBarIncrement * topItemMultiPlayer));
             #endregion
 
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < LeaderBoard.NumberOfItems; i++)
             {
                 singlePlayerleaderBoardItems[i].Update(elapsedTime, true, topItemSinglePlayer, 7, singlePlayerLeaderBoardPosition);
                 multiPlayerleaderBoardItems[i].Update(elapsedTime, false, topItemMultiPlayer, 7, multiPlayerLeaderBoardPosition);
@@ -410,7 +410,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             settings.LeaderBoard.NewScoreIndex = -1;
 
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < LeaderBoard.NumberOfItems; i++)
             {
                 singlePlayerleaderBoardItems[i].Initialise(settings.LeaderBoard, true);
                 multiPlayerleaderBoardItems[i].Initialise(settings.LeaderBoard, false);
