@@ -45,7 +45,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             text = new TextComponent(resourcePool);
 
             retreatSound = sound.Add("Audio/Retreat");
-            slideSound = sound.Add("Audio/Slide", 5);
+            slideSound = sound.Add("Audio/Slide", SoundLimit.High);
 
             text.Add("Fonts/MenuFontDark", "How To Play",
                      new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height*0.15f));

@@ -159,7 +159,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             this.text = new TextComponent(resourcePool);
             this.sound = new SoundComponent(this.settings.SoundVolume, resourcePool);
 
-            this.slideSound = this.sound.Add("Audio/Slide", 5);
+            this.slideSound = this.sound.Add("Audio/Slide", SoundLimit.High);
             this.menuTickSound = this.sound.Add("Audio/Tick", 4);
 
             // Add the title text

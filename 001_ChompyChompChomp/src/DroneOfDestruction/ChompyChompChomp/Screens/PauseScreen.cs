@@ -40,7 +40,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             advanceSound = sound.Add("Audio/Menu/Advance");
             retreatSound = sound.Add("Audio/Menu/Retreat");
-            menuSound = sound.Add("Audio/Menu/Pip", 5);
+            menuSound = sound.Add("Audio/Menu/Pip", SoundLimit.High);
 
             int background = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
             graphics.SetColour(background, new Color(PauseAlpha, PauseAlpha, PauseAlpha, PauseAlpha));

@@ -46,7 +46,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 			text = new TextComponent(resourcePool);
 			advanceSound = sound.Add("Audio/Advance");
 			retreatSound = sound.Add("Audio/Retreat");
-			menuSound = sound.Add("Audio/Pip", 5);
+			menuSound = sound.Add("Audio/Pip", SoundLimit.High);
 			int background = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
 			graphics.SetColour(background, new Color(ExitAlpha, ExitAlpha, ExitAlpha, ExitAlpha));
 			text.Add("Fonts/MenuFontDark", "Quitting will end the session", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height*0.25f),

@@ -47,7 +47,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             advanceSound = sound.Add("Audio/Advance");
             retreatSound = sound.Add("Audio/Retreat");
-            menuSound = sound.Add("Audio/Pip", 5);
+            menuSound = sound.Add("Audio/Pip", SoundLimit.High);
 
             graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1);
             text.Add("Fonts/MenuFontDark", "Mode Select",
