@@ -49,8 +49,8 @@ namespace LorlaZa.ChompyChompChomp.Data.Animation
 		private static readonly int[][] QueenBlobbidyAnimationDimensions = new[]
                                                       	{
                                                       		new[] {6, 1}, //StandardIdle
-															new[] {6, 1}, //BigChomp
-															new[] {5, 1}, //Frozen
+															new[] {6, 1}, //StandardRun
+															new[] {5, 1}, //BigChomp
                                                       	};
 
 		private static readonly string[] BlobbidyAnimationTypeNames = new[]
