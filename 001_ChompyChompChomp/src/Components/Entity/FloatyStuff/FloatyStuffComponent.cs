@@ -143,11 +143,10 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.FloatyStuff
         // NOTE: elapsedTime is seconds
         internal void Update(float elapsedTime)
         {
-            var millisecondsElapsed = elapsedTime;
             for (var i = 0; i < floatyGraphics.Length; ++i)
                 if (floatyGraphics[i].Visible)
                 {
-                    floatyGraphics[i].DisplayTime += millisecondsElapsed;
+                    floatyGraphics[i].DisplayTime += elapsedTime;
 
                     if (floatyGraphics[i].DisplayTime > TotalIconDisplayTime)
                     {
@@ -163,7 +162,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.FloatyStuff
             for (var i = 0; i < floatyNumbers.Length; ++i)
                 if (floatyNumbers[i].Visible)
                 {
-                    floatyNumbers[i].DisplayTime += millisecondsElapsed;
+                    floatyNumbers[i].DisplayTime += elapsedTime;
 
                     if (floatyNumbers[i].DisplayTime > TotalIconDisplayTime)
                     {
@@ -180,7 +179,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.FloatyStuff
             for (var i = 0; i < floatyText.Length; ++i)
                 if (floatyText[i].Visible)
                 {
-                    floatyText[i].DisplayTime += millisecondsElapsed;
+                    floatyText[i].DisplayTime += elapsedTime;
 
                     if (floatyText[i].DisplayTime > TotalIconDisplayTime)
                     {
