@@ -45,9 +45,9 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.BlobbidyController
 
                                 if (GameData.Get<ChompingTarget.ChompingTargetData>(player.Data.EntityId).Data.TargetType1 == blobbidytype)
                                 {
-                                    Vector2 playerPosition = GameData.Get<Position.PositionData>(blobbidy.Data.EntityId).Data.Position;
-                                    blobbidy.Data.Acceleration.X = chompData.Data.ClosestEnemyPosition.X - playerPosition.X;
-                                    blobbidy.Data.Acceleration.Y = chompData.Data.ClosestEnemyPosition.Y - playerPosition.Y;
+                                    Vector2 blobbidyPosition = GameData.Get<Position.PositionData>(blobbidy.Data.EntityId).Data.Position;
+                                    blobbidy.Data.Acceleration.X = chompData.Data.ClosestEnemyPosition.X - blobbidyPosition.X;
+                                    blobbidy.Data.Acceleration.Y = chompData.Data.ClosestEnemyPosition.Y - blobbidyPosition.Y;
                                 }
                                 else
                                 {
