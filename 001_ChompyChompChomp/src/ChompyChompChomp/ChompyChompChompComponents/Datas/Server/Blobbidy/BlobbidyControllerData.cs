@@ -28,7 +28,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.BlobbidyController
                     DataItem<Chomping.ChompingData> chompData = GameData.Get<Chomping.ChompingData>(blobbidy.Data.EntityId);
                     DataItem<Movement.MovementData> movementData = GameData.Get<Movement.MovementData>(blobbidy.Data.EntityId);
 
-                    bool foundClosest = true;
+                    bool noAttractingPlayer = true;
                     float closestDistSq = float.PositiveInfinity;
 
                     int blobbidytype = GameData.Get<ChompingVictim.ChompingVictimData>(blobbidy.Data.EntityId).Data.Type;
@@ -41,7 +41,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.BlobbidyController
                             if (distSq < closestDistSq)
                             {
                                 closestDistSq = distSq;
-                                foundClosest = false;
+                                noAttractingPlayer = false;
 
                                 if (GameData.Get<ChompingTarget.ChompingTargetData>(player.Data.EntityId).Data.TargetType1 == blobbidytype)
                                 {
@@ -59,7 +59,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.BlobbidyController
                         }
                     }
 
-                    if (foundClosest)
+                    if (noAttractingPlayer)
                     {
                         if (blobbidy.Data.FindNearestPoint == true)
                         {
