@@ -244,7 +244,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ArtificialIntelligence
 
 						ChompyTargetData targetData = chompyTarget[localData[index].ChompyTargetId];
 						Vector2 callingPlayerPosition = position[localData[index].PositionId].PreviousPosition;
-						Vector2 callingPlayerTargetPosition = position[chompyTarget[targetData.Enemy].PositionId].PreviousPosition;
+						Vector2 callingPlayerEnemyPosition = position[chompyTarget[targetData.Enemy].PositionId].PreviousPosition;
 						Vector2 otherPlayerPosition = (settings.GameConfiguration.Difficulty != DifficultySetting.Hard &&
 							chompySpawning[localData[index].ChompySpawningId].SpawnActive)
 							? position[chompyTarget[targetData.OtherPlayer].PositionId].PreviousPosition
@@ -254,7 +254,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ArtificialIntelligence
 						{
 							distanceToPlayer = Vector2.DistanceSquared(callingPlayerPosition, otherPlayerPosition);
 						}
-						float distanceToEnemy = Vector2.DistanceSquared(callingPlayerPosition, callingPlayerTargetPosition);
+						float distanceToEnemy = Vector2.DistanceSquared(callingPlayerPosition, callingPlayerEnemyPosition);
 						if (distanceToEnemy < RunAwayDistanceSquared && distanceToEnemy < distanceToPlayer)
 						{
 							// find a corner furthest from the human
@@ -263,7 +263,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ArtificialIntelligence
 							for (int cornerIndex = 0; cornerIndex < LevelData.Corners.Length; cornerIndex++)
 							{
 								float distanceSquared =
-									Vector2.DistanceSquared(callingPlayerTargetPosition, LevelData.Corners[cornerIndex]);
+									Vector2.DistanceSquared(callingPlayerEnemyPosition, LevelData.Corners[cornerIndex]);
 								if (distanceSquared > furthestSquaredDistance)
 								{
 									furthestSquaredDistance = distanceSquared;
