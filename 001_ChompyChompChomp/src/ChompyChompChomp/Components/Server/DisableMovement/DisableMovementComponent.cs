@@ -57,21 +57,21 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.DisableMovement
     /// </param>
     internal void Update(Single elapsedTime)
     {
-      foreach (DataItem<DisableMovementData> poisonEffect in this.Data)
+      foreach (DataItem<DisableMovementData> disableMovement in this.Data)
       {
-        if (poisonEffect.Data.TimeRemaining > 0)
+        if (disableMovement.Data.TimeRemaining > 0)
         {
-          DataItem<ChompingData> chompingComponent = this.GameData.Get<ChompingData>(poisonEffect.Data.EntityId);
-          chompingComponent.Data.Enabled = false;
-          poisonEffect.Data.TimeRemaining -= elapsedTime;
-          if (poisonEffect.Data.TimeRemaining <= 0)
+          DataItem<ChompingData> chomping = this.GameData.Get<ChompingData>(disableMovement.Data.EntityId);
+          chomping.Data.Enabled = false;
+          disableMovement.Data.TimeRemaining -= elapsedTime;
+          if (disableMovement.Data.TimeRemaining <= 0)
           {
-            poisonEffect.Data.TimeRemaining = 0;
-            chompingComponent.Data.Enabled = true;
+            disableMovement.Data.TimeRemaining = 0;
+            chomping.Data.Enabled = true;
           }
           else
           {
-            DataItem<MovementControllerData> movementController = this.GameData.Get<MovementControllerData>(poisonEffect.Data.EntityId);
+            DataItem<MovementControllerData> movementController = this.GameData.Get<MovementControllerData>(disableMovement.Data.EntityId);
             movementController.Data.RequestedAcceleration.X = 0;
             movementController.Data.RequestedAcceleration.Y = 0;
           }
