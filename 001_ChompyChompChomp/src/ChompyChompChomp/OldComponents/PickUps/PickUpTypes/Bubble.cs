@@ -225,13 +225,13 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps.PickUpTypes
                                     || (settings.NetworkManager.Session.IsHost
                                         && settings.PlayerSettings[playerId].PlayerType == PlayerType.Remote))
                                 {
-                                    bool alreadyInBubble = true;
+                                    bool notInBubble = true;
 
                                     for (int j = 0; j < bubbles.Length; j++)
                                         if (bubbles[j].Active && bubblePlayerAffected[j] == playerId)
-                                            alreadyInBubble = false;
+                                            notInBubble = false;
 
-                                    if (alreadyInBubble)
+                                    if (notInBubble)
                                     {
                                         PlayerAffectedByBubble(data, totalPickUpsData, playerId, pickUpId,
                                                                bubbles[i].EntityId);
