@@ -216,10 +216,10 @@ internal sealed class QueenBlobbidyEntity : EntityComponent
                 }
 
                 var animation = item.Data.PlayingBigChomp ? BigChompAnimation : isMoving ? RunAnimation : IdleAnimation;
-                item.Data.Animation.Animation = Animations[animation][(int)yaw];
+                item.Data.Animation.Animation = Animations[animation][yaw];
                 item.Data.Graphics.Texture = this.resourcePool.Get<TextureData>(item.Data.Animation.Animation.TextureName).Texture;
                 item.Data.Graphics.Position = this.world.GameData.Get<PositionData>(item.Data.EntityId).Data.Position;
-                item.Data.Graphics.Offset = Offsets[(int)yaw];
+                item.Data.Graphics.Offset = Offsets[yaw];
             }
 
             if (this.world.GameData.Get<ChompPauseData>(this.world.GameData.WorldEntityId).Data.TimeRemaining > 0 || this.world.GameData.Get<FreezeData>(item.Data.EntityId).Data.TimeRemaining > 0)
