@@ -8,8 +8,7 @@ namespace LorlaZa.ChompyChompChomp.Framework
 
         static TypeCache()
         {
-            Type type = typeof (T);
-            Type = type;
+            Type = typeof (T);
         }
     }
 }
