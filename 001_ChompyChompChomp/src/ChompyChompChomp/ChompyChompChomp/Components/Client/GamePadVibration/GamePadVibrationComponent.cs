@@ -44,8 +44,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Client.GamePadVibration
 
         internal void StartVibration(PlayerIndex playerIndex, float duration, float leftMotor, float rightMotor)
         {
-            var index = this.data.Add();
-            index.Initialise(playerIndex, duration, leftMotor, rightMotor);
+            this.data.Add().Initialise(playerIndex, duration, leftMotor, rightMotor);
         }
 
         internal void Update(float elapsedTime)
