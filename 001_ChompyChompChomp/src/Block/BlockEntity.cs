@@ -34,12 +34,12 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Block {
                 this.world.Client.Get<GraphicsComponent>().Add(
                     this.resourcePool.Get<TextureData>(shadowAnimation.TextureName).Texture,
                     shadow.TexturePosition,
-                    Layers.LayerDepth(entityId, 0.7f, shadow.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
+                    Layers.LayerDepth(entityId, Layers.LevelShadow, shadow.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
             GraphicsData blockGraphic =
                 this.world.Client.Get<GraphicsComponent>().Add(
                     this.resourcePool.Get<TextureData>(blockAnimation.TextureName).Texture,
                     block.TexturePosition,
-                    Layers.LayerDepth(entityId, 0.65f, block.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
+                    Layers.LayerDepth(entityId, Layers.LevelForeground, block.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
             AnimationData shadowData = this.world.Client.Get<AnimationComponent>().Add(shadowGraphic, shadowAnimation);
             AnimationData blockData = this.world.Client.Get<AnimationComponent>().Add(blockGraphic, blockAnimation);
             shadowData.PlayOnce();
@@ -62,12 +62,12 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Block {
                 this.world.Client.Get<GraphicsComponent>().Add(
                     this.resourcePool.Get<TextureData>(shadowAnimation.TextureName).Texture,
                     shadow.TexturePosition,
-                    Layers.LayerDepth(entityId, 0.7f, shadow.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
+                    Layers.LayerDepth(entityId, Layers.LevelShadow, shadow.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
             GraphicsData blockGraphic =
                 this.world.Client.Get<GraphicsComponent>().Add(
                     this.resourcePool.Get<TextureData>(blockAnimation.TextureName).Texture,
                     block.TexturePosition,
-                    Layers.LayerDepth(entityId, 0.65f, block.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
+                    Layers.LayerDepth(entityId, Layers.LevelForeground, block.TexturePosition.Y, this.resourcePool.ScreenBounds.Height));
             this.world.Client.Get<LevelDieComponent>().Create(shadowGraphic, shadowAnimation);
             this.world.Client.Get<LevelDieComponent>().Create(blockGraphic, blockAnimation);
             this.data.Remove(entityId);
