@@ -55,8 +55,8 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Level
             if (background == null)
             {
                 GraphicsComponent graphics = world.Client.Get<GraphicsComponent>();
-                background = graphics.Add(resourcePool.Get<TextureData>("ArcadeBackground").Texture, resourcePool.ScreenBounds.Centre, 1f);
-                graphics.Add(resourcePool.Get<TextureData>("ArcadeForeground").Texture, resourcePool.ScreenBounds.Centre , 0.65f);
+                background = graphics.Add(resourcePool.Get<TextureData>("ArcadeBackground").Texture, resourcePool.ScreenBounds.Centre, Layers.Background);
+                graphics.Add(resourcePool.Get<TextureData>("ArcadeForeground").Texture, resourcePool.ScreenBounds.Centre , Layers.LevelForeground);
             }
         }
 
