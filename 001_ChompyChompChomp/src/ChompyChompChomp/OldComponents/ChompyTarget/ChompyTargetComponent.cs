@@ -66,10 +66,10 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyTarget
 
         internal int Add(int positionId, int movementId, Color colour)
         {
-            int arrowId = graphics.Add("Textures/Spotlight/SpotlightArrow", positionId, 0.72f);
-            int standardId = graphics.Add("Textures/Spotlight/Spotlight", positionId, 0.72f);
-            int changeId = graphics.Add("Textures/Spotlight/SpotlightChange", positionId, 0.72f);
-            int endId = graphics.Add("Textures/Spotlight/SpotlightEnd", positionId, 0.71f);
+            int arrowId = graphics.Add("Textures/Spotlight/SpotlightArrow", positionId, Layers.Spotlight);
+            int standardId = graphics.Add("Textures/Spotlight/Spotlight", positionId, Layers.Spotlight);
+            int changeId = graphics.Add("Textures/Spotlight/SpotlightChange", positionId, Layers.Spotlight);
+            int endId = graphics.Add("Textures/Spotlight/SpotlightEnd", positionId, Layers.SpotlightEnd);
 
             graphics.SetVisible(arrowId, false);
             graphics.SetVisible(standardId, false);
@@ -152,8 +152,8 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyTarget
 
                 float spriteSheetOffset = chompyPosition.Y * positionOffset + i / 100000f;
 
-                float colourLayer = 0.72f - spriteSheetOffset;
-                float outlineLayer = 0.71f - spriteSheetOffset;
+                float colourLayer = Layers.Spotlight - spriteSheetOffset;
+                float outlineLayer = Layers.SpotlightEnd - spriteSheetOffset;
 
                 graphics.SetLayerDepth(data[i].ArrowGraphicsId, colourLayer);
                 graphics.SetLayerDepth(data[i].StandardGraphicsId, colourLayer);
