@@ -233,7 +233,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 			world.GameData.Get<DisableMovementData>(entityId).Data.TimeRemaining = 0.76f;
 
 			var graphics = world.Client.Get<GraphicsComponent>().Add();
-			graphics.LayerDepth = Layers.LayerDepth(entityId, 0.4f, spawnPosition.Y, resourcePool.ScreenBounds.Height);
+			graphics.LayerDepth = Layers.LayerDepth(entityId, Layers.Player, spawnPosition.Y, resourcePool.ScreenBounds.Height);
 			graphics.Offset = new Vector2(0, -39);
 			graphics.Texture = resourcePool.Get<TextureData>("Textures/Players/Spawn").Texture;
 
@@ -244,7 +244,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 
 			// Add Spotlight.
 			var spotlightAnimation = ChompyAnimation.Animations["Animations/Spotlight/Spotlight"];
-			var spotlightGraphics = world.Client.Get<GraphicsComponent>().Add(resourcePool.Get<TextureData>(spotlightAnimation.TextureName).Texture, Vector2.Zero, Layers.LayerDepth(entityId, 0.72f, spawnPosition.Y, resourcePool.ScreenBounds.Height));
+			var spotlightGraphics = world.Client.Get<GraphicsComponent>().Add(resourcePool.Get<TextureData>(spotlightAnimation.TextureName).Texture, Vector2.Zero, Layers.LayerDepth(entityId, Layers.Spotlight, spawnPosition.Y, resourcePool.ScreenBounds.Height));
 			spotlightGraphics.Colour = targets[initialTargetIndex] == 3 ? TargetColours[0] : TargetColours[1];
 			var spotlightComponent = world.Client.Get<AnimationComponent>().Add(spotlightGraphics, spotlightAnimation);
 
@@ -504,13 +504,13 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Chompy
 
 				chompy.Data.Graphics.LayerDepth = Layers.LayerDepth(
 					chompy.Data.EntityId,
-					0.4f,
+					Layers.Player,
 					world.GameData.Get<Position>(chompy.Data.EntityId).Data.Position.Y,
 					resourcePool.ScreenBounds.Height);
 
 				chompy.Data.SpotlightGraphics.LayerDepth = Layers.LayerDepth(
 					chompy.Data.EntityId,
-					0.72f,
+					Layers.Spotlight,
 					world.GameData.Get<Position>(chompy.Data.EntityId).Data.Position.Y,
 					resourcePool.ScreenBounds.Height);
 			}
