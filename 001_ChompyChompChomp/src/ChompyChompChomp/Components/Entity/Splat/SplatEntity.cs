@@ -32,7 +32,7 @@ namespace LorlaZa.ChompyChompChomp.Components.Entity.Splat
         {
             EntityId entityId = EntityId.Create(this);
 
-            GraphicsData chomped = client.Get<GraphicsComponent>().Add(resourcePool.Get<TextureData>("Textures/Players/Chomped").Texture, position, Layers.LayerDepth(entityId, 0.9f, position.Y, resourcePool.ScreenBounds.Height));
+            GraphicsData chomped = client.Get<GraphicsComponent>().Add(resourcePool.Get<TextureData>("Textures/Players/Chomped").Texture, position, Layers.LayerDepth(entityId, Layers.Splat, position.Y, resourcePool.ScreenBounds.Height));
             chomped.Offset = new Vector2(0, -39);
             GraphicsData chompedBits = client.Get<GraphicsComponent>().Add(resourcePool.Get<TextureData>("Textures/Players/ChompedBits01").Texture, position, Layers.LayerDepth(entityId, 0.4f, position.Y, resourcePool.ScreenBounds.Height));
             chompedBits.Offset = new Vector2(0, -39);
