@@ -201,7 +201,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Scoring.Display
             var textPosition = new Vector2(this.resourcePool.ScreenBounds.Width * 0.5f, this.resourcePool.ScreenBounds.Height * 0.135f);
             var textId = this.text.Add(@"Fonts/White", this.textString, textPosition, new Vector2(0.75f), true);
 
-            this.text.SetLayerDepth(textId, 0.2f);
+            this.text.SetLayerDepth(textId, Layers.ScoreText);
 
             for (var x = 0; x < 4; x++)
             {
@@ -209,7 +209,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Scoring.Display
                 this.graphics.SetVisible(this.pickUpIcons[x], false);
 
                 this.playerText[x] = this.text.Add(this.playerFonts[x], this.playerStrings[x], this.scorePositions[x], new Vector2(MultiplayerScoreDisplay.TextScale));
-                this.text.SetLayerDepth(this.playerText[x], 0.2f);
+                this.text.SetLayerDepth(this.playerText[x], Layers.ScoreText);
 
                 this.crowns[x] = this.graphics.Add(@"Textures/Crown", Vector2.Zero, 0.19f);
                 this.graphics.SetScale(this.crowns[x], new Vector2(0.5f));
