@@ -85,21 +85,21 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.QueenBlobbidyController {
 								}
 							}
 
-							Double vectorToCoinAngle = Math.Atan2(playerPosition.Y - position.Y,
+							Double angleToPlayer = Math.Atan2(playerPosition.Y - position.Y,
 								playerPosition.X - position.X);
-							if( vectorToCoinAngle < 0.0 ) {
-								vectorToCoinAngle += Math.PI * 2.0;
+							if( angleToPlayer < 0.0 ) {
+								angleToPlayer += Math.PI * 2.0;
 							}
 
-							Single coinRatio = (Single)(vectorToCoinAngle / (Math.PI * 2));
+							Single angleRatio = (Single)(angleToPlayer / (Math.PI * 2));
 
 							if( this.availablePoints.Count > 0 ) {
 								item.Data.EndPoint =
-									this.availablePoints[(Int32)(coinRatio * this.availablePoints.Count)];
+									this.availablePoints[(Int32)(angleRatio * this.availablePoints.Count)];
 							}
 							else if( this.visiblePoints.Count > 0 ) {
 								item.Data.EndPoint =
-									this.visiblePoints[(Int32)(coinRatio * this.visiblePoints.Count)];
+									this.visiblePoints[(Int32)(angleRatio * this.visiblePoints.Count)];
 							}
 							else {
 								item.Data.EndPoint = null;
