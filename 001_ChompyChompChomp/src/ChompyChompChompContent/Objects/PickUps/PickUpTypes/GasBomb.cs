@@ -75,8 +75,8 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps.PickUpTypes
          gasClouds[gasCloudIndex].AnimationStarted = false;
          gasClouds[gasCloudIndex].AnimationFinished = false;
          gasClouds[gasCloudIndex].Active = true;
-         float position = currentPosition.Y*positionOffset;
-         float layerDepth = position + (gasCloudIndex/100000f);
+         float depth = currentPosition.Y*positionOffset;
+         float layerDepth = depth + (gasCloudIndex/100000f);
          int id = animation[gasClouds[gasCloudIndex].AnimationId].GraphicsId;
          graphics.SetPosition(id, currentPosition);
          graphics.SetVisible(id, true);
@@ -85,8 +85,8 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps.PickUpTypes
          graphics.SetPosition(gasClouds[gasCloudIndex].GraphicsId3, currentPosition);
          graphics.SetVisible(gasClouds[gasCloudIndex].GraphicsId3, true);
          graphics.SetLayerDepth(gasClouds[gasCloudIndex].GraphicsId3, 0.9f - layerDepth);
-         position = (currentPosition.Y + GasCloudSize)*positionOffset;
-         layerDepth = position + (gasCloudIndex/100000f);
+         depth = (currentPosition.Y + GasCloudSize)*positionOffset;
+         layerDepth = depth + (gasCloudIndex/100000f);
          graphics.SetPosition(gasClouds[gasCloudIndex].GraphicsId, currentPosition);
          graphics.SetLayerDepth(gasClouds[gasCloudIndex].GraphicsId, 0.4f - layerDepth);
          graphics.SetAlpha(gasClouds[gasCloudIndex].GraphicsId, 1f);
