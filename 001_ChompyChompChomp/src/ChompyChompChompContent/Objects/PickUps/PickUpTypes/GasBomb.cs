@@ -157,13 +157,13 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps.PickUpTypes
          for (int index = 0; index < totalPickUpsData; index++)
          {
             bool found = false;
-            for (int pid = 0; pid < gasClouds.Length; pid++)
+            for (int cloudIndex = 0; cloudIndex < gasClouds.Length; cloudIndex++)
             {
-               if (gasClouds[pid].Active && !gasClouds[pid].CheckAnimation)
+               if (gasClouds[cloudIndex].Active && !gasClouds[cloudIndex].CheckAnimation)
                {
                   Vector2 playerPosition = position[data[index].PositionId].CurrentPosition;
                   if (Vector2.DistanceSquared(playerPosition,
-                                              new Vector2(gasClouds[pid].Bounds.X, gasClouds[pid].Bounds.Y)) <
+                                              new Vector2(gasClouds[cloudIndex].Bounds.X, gasClouds[cloudIndex].Bounds.Y)) <
                       GasCloudSizeSquared && data[index].ActivePickupsTimeRemaining[0] <= 0)
                   {
                      found = true;
