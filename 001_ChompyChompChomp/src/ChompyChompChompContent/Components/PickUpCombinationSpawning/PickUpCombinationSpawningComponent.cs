@@ -64,11 +64,11 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.PickUpCombinationSpawning
       {
          for (int index = 0; index < LinkNumbers.Length; index++)
          {
-            bool found = true;
+            bool linkGone = true;
             foreach (DataItem<PickUpsData> pickup in GameData.GetAllData<PickUpsData>())
                if (pickup.Data.Link == LinkNumbers[index])
-                  found = false;
-            if (found)
+                  linkGone = false;
+            if (linkGone)
                LinkNumbers[index] = 0;
          }
          {
@@ -77,24 +77,24 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.PickUpCombinationSpawning
             indexSwitch = !indexSwitch;
             for (int index = 0; index < LinkNumbers.Length; index++)
             {
-               int limit = indexSwitch ? 1 - index : index;
-               if (LinkNumbers[limit] == 0)
+               int slot = indexSwitch ? 1 - index : index;
+               if (LinkNumbers[slot] == 0)
                {
-                  lookIndex = limit;
+                  lookIndex = slot;
                   index = LinkNumbers.Length;
                }
             }
             if (lookIndex < 0)
             {
-               int search = int.MaxValue;
+               int oldestLink = int.MaxValue;
                for (int index = 0; index < LinkNumbers.Length; index++)
-                  if (LinkNumbers[index] < search)
+                  if (LinkNumbers[index] < oldestLink)
                   {
-                     search = LinkNumbers[index];
+                     oldestLink = LinkNumbers[index];
                      lookIndex = index;
                   }
                foreach (DataItem<PickUpsData> pickup in GameData.GetAllData<PickUpsData>())
-                  if (pickup.Data.Link == search)
+                  if (pickup.Data.Link == oldestLink)
                      pickup.Data.EntityId.DestroyEntity();
             }
             if (indexSwitch)
