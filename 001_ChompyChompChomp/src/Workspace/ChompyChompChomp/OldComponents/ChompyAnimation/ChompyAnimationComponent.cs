@@ -205,10 +205,10 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation
                     int id = this.graphics.Add(this.animationTextureNames[t][o], positionId, 0.4f);
                     this.graphics.SetVisible(id, false);
                     this.graphics.SetOffset(id, offset);
-                    int columns = chompingAnimationSizes[t, o, 0];
-                    int rows = chompingAnimationSizes[t, o, 1];
-                    int animationId = this.animation.Add(id, secondsPerFrame[t], columns, rows,
-                        new Rectangle(0, rows * playerId, animationSizes[t, 0] * columns, rows));
+                    int frameWidth = chompingAnimationSizes[t, o, 0];
+                    int frameHeight = chompingAnimationSizes[t, o, 1];
+                    int animationId = this.animation.Add(id, secondsPerFrame[t], frameWidth, frameHeight,
+                        new Rectangle(0, frameHeight * playerId, animationSizes[t, 0] * frameWidth, frameHeight));
                     if (t == MultiplayerChompy.AnimationBigChomp)
                     {
                         bigChompAnimationIds[o] = animationId;
@@ -218,9 +218,9 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation
                     id = this.graphics.Add(this.antennaTextureNames[t][o], positionId, 0.4f);
                     this.graphics.SetVisible(id, false);
                     this.graphics.SetOffset(id, antennaOffset);
-                    columns = antennaAnimationSizes[t, o, 0];
-                    rows = antennaAnimationSizes[t, o, 1];
-                    animationId = this.animation.Add(id, secondsPerFrame[t], columns, rows);
+                    frameWidth = antennaAnimationSizes[t, o, 0];
+                    frameHeight = antennaAnimationSizes[t, o, 1];
+                    animationId = this.animation.Add(id, secondsPerFrame[t], frameWidth, frameHeight);
                     if (t == MultiplayerChompy.AnimationBigChomp)
                     {
                         bigChompAntennaAnimationIds[o] = animationId;
@@ -232,16 +232,16 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation
                     this.graphics.SetOffset(id, antennaOffset);
                     if (t == MultiplayerChompy.AnimationBigChomp)
                     {
-                        columns = crownAnimationSizes[0, o, 0];
-                        rows = crownAnimationSizes[0, o, 1];
+                        frameWidth = crownAnimationSizes[0, o, 0];
+                        frameHeight = crownAnimationSizes[0, o, 1];
                     }
                     else
                     {
-                        columns = crownAnimationSizes[1, o, 0];
-                        rows = crownAnimationSizes[1, o, 1];
+                        frameWidth = crownAnimationSizes[1, o, 0];
+                        frameHeight = crownAnimationSizes[1, o, 1];
                     }
 
-                    animationId = this.animation.Add(id, secondsPerFrame[t], columns, rows);
+                    animationId = this.animation.Add(id, secondsPerFrame[t], frameWidth, frameHeight);
                     if (t == MultiplayerChompy.AnimationBigChomp)
                     {
                         bigChompCrownAnimationIds[o] = animationId;
