@@ -420,7 +420,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation
                     MathHelper.Pi) / (MathHelper.Pi / 8f)) % NumberOfOrientations;
                 if (inputData[id].Chomping)
                 {
-                    this.UpdateAnimation(id, 6, animationOrientation);
+                    this.UpdateAnimation(id, MultiplayerChompy.AnimationBigChomp, animationOrientation);
                     SpriteSheetAnimationData chompingAnimation =
                         this.animation[this.Data[id].BigChompAnimationIds[animationOrientation]];
                     if (chompingAnimation.CurrentFrame >
@@ -442,16 +442,16 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.ChompyAnimation
                         this.chompyTarget[inputData[id].ChompyTargetId].DistanceToTargetSquared <
                         MultiplayerChompy.FaceChangeDistanceSquared)
                     {
-                        this.UpdateAnimation(id, moving ? 3 : 2, animationOrientation);
+                        this.UpdateAnimation(id, moving ? MultiplayerChompy.AnimationChompRun : MultiplayerChompy.AnimationChompIdle, animationOrientation);
                     }
                     else if (inputData[id].Fear || this.chompyTarget[inputData[id].ChompyTargetId].DistanceToEnemySquared <
                         MultiplayerChompy.FaceChangeDistanceSquared)
                     {
-                        this.UpdateAnimation(id, moving ? 5 : 4, animationOrientation);
+                        this.UpdateAnimation(id, moving ? MultiplayerChompy.AnimationFearRun : MultiplayerChompy.AnimationFearIdle, animationOrientation);
                     }
                     else
                     {
-                        this.UpdateAnimation(id, moving ? 1 : 0, animationOrientation);
+                        this.UpdateAnimation(id, moving ? MultiplayerChompy.AnimationStandardRun : MultiplayerChompy.AnimationStandardIdle, animationOrientation);
                     }
                 }
             }
