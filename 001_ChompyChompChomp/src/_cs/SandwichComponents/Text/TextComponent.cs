@@ -53,12 +53,12 @@ namespace LorlaZa.SandwichComponents.Text
 		internal void Append(int id, int value)
 		{
 			int length = 0;
-			int unused = value;
+			int remaining = value;
 			do
 			{
-				unused /= 10;
+				remaining /= 10;
 				length++;
-			} while (unused != 0);
+			} while (remaining != 0);
 			if (value < 0)
 			{
 				Data[id].TextString.Append('-');
