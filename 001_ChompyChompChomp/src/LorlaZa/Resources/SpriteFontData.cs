@@ -208,7 +208,7 @@ namespace LorlaZa.SandwichFramework.Resources
 			Vector2 size = Vector2.Zero;
 			size.Y = lineSpacing;
 
-			float beforeWidestLineSize = 0;
+			float widestLineSize = 0;
 			int finalLineBreakCount = 0;
 			float extraKerningSize = 0;
 			bool firstLetter = true;
@@ -224,7 +224,7 @@ namespace LorlaZa.SandwichFramework.Resources
 					extraKerningSize = 0;
 
 					// Track the size of the widest line so far.
-					beforeWidestLineSize = System.Math.Max(size.X, beforeWidestLineSize); 
+					widestLineSize = System.Math.Max(size.X, widestLineSize); 
 
 					// Jump to the next line.
 					size = Vector2.Zero;
@@ -265,7 +265,7 @@ namespace LorlaZa.SandwichFramework.Resources
 			size.Y = size.Y + (finalLineBreakCount * lineSpacing);
 
 			// Determine the overall string size.
-			size.X = System.Math.Max(size.X, beforeWidestLineSize);
+			size.X = System.Math.Max(size.X, widestLineSize);
 
 			return size * scale;
 		}
