@@ -21,11 +21,11 @@ namespace LorlaZa.ChompyChompChomp.Components.Server.Player
         /// Initialises a new instance of the PlayerData struct.
         /// </summary>
         /// <param name="entityId">The entity id</param>
-        /// <param name="dateIndex">The data index</param>
-        internal PlayerData(EntityId entityId, int dateIndex)
+        /// <param name="dataIndex">The data index</param>
+        internal PlayerData(EntityId entityId, int dataIndex)
         {
             this.EntityId = entityId;
-            this.DataIndex = dateIndex;
+            this.DataIndex = dataIndex;
         }
     }
 }
