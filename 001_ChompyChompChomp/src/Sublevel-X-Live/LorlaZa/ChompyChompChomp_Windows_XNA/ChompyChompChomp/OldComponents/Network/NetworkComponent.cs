@@ -212,9 +212,9 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                     }
                     else if (packetType == NetworkPacketType.PickUpItem)
                     {
-                        var pickUpPosition = settings.NetworkManager.PacketReader.ReadByte();
-                        var playerNumber = settings.NetworkManager.PacketReader.ReadInt32();
-                        pickUps.PickUpPickUp(pickUpPosition, playerNumber);
+                        var playerId = settings.NetworkManager.PacketReader.ReadByte();
+                        var pickUpInstanceId = settings.NetworkManager.PacketReader.ReadInt32();
+                        pickUps.PickUpPickUp(playerId, pickUpInstanceId);
                     }
                     else if (packetType == NetworkPacketType.UpdateScore)
                     {
