@@ -239,16 +239,16 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                     }
                     else if (packetType == NetworkPacketType.DelayedActivatePickUp)
                     {
-                        var pickUpActivationType = settings.NetworkManager.PacketReader.ReadByte();
-                        short pickUpActivationId = settings.NetworkManager.PacketReader.ReadInt16();
-                        var playerNumber = settings.NetworkManager.PacketReader.ReadByte();
+                        var playerId = settings.NetworkManager.PacketReader.ReadByte();
+                        short entityId = settings.NetworkManager.PacketReader.ReadInt16();
+                        var storedPickUp = settings.NetworkManager.PacketReader.ReadByte();
                         HalfVector2 position = new HalfVector2();
                         position.PackedValue = settings.NetworkManager.PacketReader.ReadUInt32();
                         Vector2 currentPosition = position.ToVector2();
-                        float timeActive = settings.NetworkManager.PacketReader.ReadSingle();
+                        float randomNumber = settings.NetworkManager.PacketReader.ReadSingle();
                         uint activationData = settings.NetworkManager.PacketReader.ReadUInt32();
-                        pickUps.ActivateStoredPickUp(pickUpActivationType, pickUpActivationId, playerNumber, currentPosition,
-                                                     timeActive, activationData);
+                        pickUps.ActivateStoredPickUp(playerId, entityId, storedPickUp, currentPosition,
+                                                     randomNumber, activationData);
                     }
                     else if (packetType == NetworkPacketType.RemoveInBubble)
                     {
@@ -265,14 +265,14 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                         if (pickUps[playerNumber].StoredPickUp >= 0)
                         {
                             var activationData = pickUps.ActivationData(playerNumber);
-                            var timeActive = (float) random.NextDouble();
+                            var randomNumber = (float) random.NextDouble();
                             var thisPickUpId = pickUpId++;
                             settings.NetworkManager.PacketWriter.Write((byte) NetworkPacketType.DelayedActivatePickUp);
                             settings.NetworkManager.PacketWriter.Write(playerNumber);
                             settings.NetworkManager.PacketWriter.Write(thisPickUpId);
                             settings.NetworkManager.PacketWriter.Write((byte) pickUps[playerNumber].StoredPickUp);
                             settings.NetworkManager.PacketWriter.Write(packedPosition);
-                            settings.NetworkManager.PacketWriter.Write(timeActive);
+                            settings.NetworkManager.PacketWriter.Write(randomNumber);
                             settings.NetworkManager.PacketWriter.Write(activationData);
                             settings.NetworkManager.SendToClients(SendDataOptions.Reliable);
 
@@ -280,7 +280,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                             position.PackedValue = packedPosition;
                             Vector2 currentPosition = position.ToVector2();
                             pickUps.ActivateStoredPickUp(playerNumber, thisPickUpId, pickUps[playerNumber].StoredPickUp,
-                                                         currentPosition, timeActive, activationData);
+                                                         currentPosition, randomNumber, activationData);
                         }
                     }
                 }
