@@ -206,9 +206,9 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                     else if (packetType == NetworkPacketType.SpawnPickUp)
                     {
                         var pickUpType = settings.NetworkManager.PacketReader.ReadByte();
-                        var xPosition = settings.NetworkManager.PacketReader.ReadInt16();
-                        var yPosition = settings.NetworkManager.PacketReader.ReadInt16();
-                        pickUps.SpawnPickUp(pickUpType, xPosition, yPosition);
+                        var coordinateIndex = settings.NetworkManager.PacketReader.ReadInt16();
+                        var pickUpInstanceId = settings.NetworkManager.PacketReader.ReadInt16();
+                        pickUps.SpawnPickUp(pickUpType, coordinateIndex, pickUpInstanceId);
                     }
                     else if (packetType == NetworkPacketType.PickUpItem)
                     {
