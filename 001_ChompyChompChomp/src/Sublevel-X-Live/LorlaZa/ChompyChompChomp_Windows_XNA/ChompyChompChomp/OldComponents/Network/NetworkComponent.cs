@@ -228,10 +228,10 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                     }
                     else if (packetType == NetworkPacketType.Chomped)
                     {
-                        var id = settings.NetworkManager.PacketReader.ReadByte();
-                        var playerNumber = settings.NetworkManager.PacketReader.ReadByte();
-                        short score = settings.NetworkManager.PacketReader.ReadInt16();
-                        chomping.Chomped(id, playerNumber, score);
+                        var chompingId = settings.NetworkManager.PacketReader.ReadByte();
+                        var targetId = settings.NetworkManager.PacketReader.ReadByte();
+                        short spawnPointIndex = settings.NetworkManager.PacketReader.ReadInt16();
+                        chomping.Chomped(chompingId, targetId, spawnPointIndex);
                     }
                     else if (packetType == NetworkPacketType.ChangeLevel)
                     {
