@@ -252,9 +252,9 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.Network
                     }
                     else if (packetType == NetworkPacketType.RemoveInBubble)
                     {
-                        var id = settings.NetworkManager.PacketReader.ReadByte();
-                        var playerNumber = settings.NetworkManager.PacketReader.ReadInt16();
-                        pickUps.InBubble(id, playerNumber);
+                        var playerId = settings.NetworkManager.PacketReader.ReadByte();
+                        var entityId = settings.NetworkManager.PacketReader.ReadInt16();
+                        pickUps.InBubble(playerId, entityId);
                     }
 
                     if (settings.NetworkManager.Session.IsHost && packetType == NetworkPacketType.ActivateStoredPickUp)
