@@ -67,21 +67,21 @@ internal sealed class PcInput : InputManager
 
         if (deviceList.Count != this.inputDevices.Count - 3)
         {
-            bool foundACopy;
+            bool isNewDevice;
 
             foreach (var device in deviceList)
             {
-                foundACopy = true;
+                isNewDevice = true;
 
                 foreach (var deviceId in this.deviceIds)
                 {
                     if (deviceId == device.InstanceGuid)
                     {
-                        foundACopy = false;
+                        isNewDevice = false;
                     }
                 }
 
-                if (foundACopy)
+                if (isNewDevice)
                 {
                     this.inputDevices.Add(new PcGamePad(DirectInput, device.InstanceGuid, gamePadNumber++));
                     this.deviceIds.Add(device.InstanceGuid);
