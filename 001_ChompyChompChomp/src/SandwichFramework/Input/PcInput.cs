@@ -61,7 +61,7 @@ internal sealed class PcInput : InputManager
         return result;
     }
 
-    private void UpdateInternal(object thing)
+    private void UpdateInternal(object state)
     {
         var deviceList = DirectInput.GetDevices(SlimDX.DirectInput.DeviceClass.GameController, DeviceEnumerationFlags.AllDevices);
 
