@@ -46,11 +46,11 @@ namespace LorlaZa.SandwichFramework.Input.Pc
 
 		#region Initialisation
 
-		internal PcGamePad(DirectInput directInput, Guid subSystem, int gamePadNumber)
+		internal PcGamePad(DirectInput directInput, Guid instanceGuid, int gamePadNumber)
 			: base("Game Pad " + gamePadNumber, 2 + gamePadNumber)
 		{
-			Guid = subSystem;
-			joystick = new Joystick(directInput, subSystem);
+			Guid = instanceGuid;
+			joystick = new Joystick(directInput, instanceGuid);
 			joystickState = new JoystickState();
 			buttonCount = joystick.Capabilities.ButtonCount;
 			povCount = joystick.Capabilities.PovCount;
