@@ -440,7 +440,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps
 
                         if (this.settings.NetworkManager.InSession)
                         {
-                            this.settings.NetworkManager.PacketWriter.Write((byte)PacketType.PickUpPickUp);
+                            this.settings.NetworkManager.PacketWriter.Write(PacketType.PickUpPickUp);
                             this.settings.NetworkManager.PacketWriter.Write(playerId);
                             this.settings.NetworkManager.PacketWriter.Write(pickUpInstanceId);
                             this.settings.NetworkManager.SendToClients(SendDataOptions.ReliableInOrder);
@@ -530,7 +530,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps
                     this.SpawnPickUp(pickUpType, pickUpPoint, pickUpInstanceId);
                     if (this.settings.NetworkManager.InSession)
                     {
-                        this.settings.NetworkManager.PacketWriter.Write((byte)PacketType.SpawnPickUp);
+                        this.settings.NetworkManager.PacketWriter.Write(PacketType.SpawnPickUp);
                         this.settings.NetworkManager.PacketWriter.Write((byte)pickUpType);
                         this.settings.NetworkManager.PacketWriter.Write((short)pickUpPoint);
                         this.settings.NetworkManager.PacketWriter.Write((short)pickUpInstanceId);
