@@ -7,6 +7,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps
     using Levels;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Net;
+    using OldComponents.Chompy;
     using OldComponents.ChompyAnimation;
     using OldComponents.ChompyTarget;
     using OldComponents.Collision;
@@ -433,7 +434,7 @@ namespace LorlaZa.ChompyChompChomp.OldComponents.PickUps
                     int pickUpInstanceId = this.unpickedUpPickUps[i];
                     if (Vector2.DistanceSquared(
                         currentPosition, this.position[this.pickUpInstances[pickUpInstanceId].PositionId].CurrentPosition)
-                        <= 2025F)
+                        <= MultiplayerChompy.PickUpChompDistanceSquared)
                     {
                         this.unpickedUpPickUps.RemoveAt(i);
                         this.PickUpPickUp(playerId, pickUpInstanceId);
