@@ -331,7 +331,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                         stats[i].Toggle();
                         if (settings.NetworkManager.InSession)
                         {
-                            settings.NetworkManager.PacketWriter.Write((byte) 15);
+                            settings.NetworkManager.PacketWriter.Write(PacketType.ToggleStats);
                             settings.NetworkManager.PacketWriter.Write((byte) i);
                             settings.NetworkManager.SendToClients(SendDataOptions.Reliable);
                         }
@@ -362,7 +362,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                     if (settings.NetworkManager.InSession)
                     {
                         settings.NetworkManager.EndGame();
-                        settings.NetworkManager.PacketWriter.Write((byte) 3);
+                        settings.NetworkManager.PacketWriter.Write(PacketType.ChangeLevel);
                         settings.NetworkManager.SendToClients(SendDataOptions.Reliable);
                     }
                     hostPlayAgain.Transition();
@@ -529,7 +529,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                         if (sendTime > SendingInterval)
                         {
                             sendTime -= SendingInterval;
-                            settings.NetworkManager.PacketWriter.Write((byte) 5);
+                            settings.NetworkManager.PacketWriter.Write(PacketType.GameOver);
                             settings.NetworkManager.SendToClients(SendDataOptions.Reliable);
                         }
                     }
@@ -541,13 +541,13 @@ namespace LorlaZa.ChompyChompChomp.Screens
                         NetworkGamer networkGamer;
                         lng.ReceiveData(settings.NetworkManager.PacketReader, out networkGamer);
                         byte packet = settings.NetworkManager.PacketReader.ReadByte();
-                        if (packet == 5)
+                        if (packet == PacketType.GameOver)
                         {
-                            settings.NetworkManager.PacketWriter.Write((byte) 9);
+                            settings.NetworkManager.PacketWriter.Write(PacketType.OnGameOverScreen);
                             settings.NetworkManager.PacketWriter.Write(lng.Id);
                             settings.NetworkManager.SendToHost(SendDataOptions.Reliable);
                         }
-                        else if (packet == 9)
+                        else if (packet == PacketType.OnGameOverScreen)
                         {
                             byte id = settings.NetworkManager.PacketReader.ReadByte();
                             foreach (NetworkGamer gamer in settings.NetworkManager.Session.RemoteGamers)
@@ -566,11 +566,11 @@ namespace LorlaZa.ChompyChompChomp.Screens
                                 ShowButtons();
                             }
                         }
-                        else if (packet == 3)
+                        else if (packet == PacketType.ChangeLevel)
                         {
                             remotePlayAgain.Transition();
                         }
-                        else if (packet == 15)
+                        else if (packet == PacketType.ToggleStats)
                         {
                             byte i = settings.NetworkManager.PacketReader.ReadByte();
                             if (i < stats.Length)
