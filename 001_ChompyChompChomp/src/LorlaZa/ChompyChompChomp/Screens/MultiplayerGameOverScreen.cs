@@ -307,25 +307,25 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
         protected override void HandleInput()
         {
-            InputDevice id;
-            InputDevice controllingPlayerid = null;
-            for (int i = 0; controllingPlayerid == null && i < GameSession.MaxPlayers; i++)
+            InputDevice device;
+            InputDevice controllingDevice = null;
+            for (int i = 0; controllingDevice == null && i < GameSession.MaxPlayers; i++)
             {
                 if (settings.PlayerSettings[i].InputDevice != null)
                 {
-                    controllingPlayerid = settings.PlayerSettings[i].InputDevice;
+                    controllingDevice = settings.PlayerSettings[i].InputDevice;
                 }
             }
             //
             // Toggle stats page
             //
-            if (Input.ButtonPressed(Buttons.A, out id))
+            if (Input.ButtonPressed(Buttons.A, out device))
             {
                 bool playSound = false;
                 for (int i = 0; i < settings.PlayerSettings.Length; i++)
                 {
-                    if ((settings.PlayerSettings[i].InputDevice != null && settings.PlayerSettings[i].InputDevice == id)
-                        || (settings.PlayerSettings[i].InputDevice == null && id == controllingPlayerid))
+                    if ((settings.PlayerSettings[i].InputDevice != null && settings.PlayerSettings[i].InputDevice == device)
+                        || (settings.PlayerSettings[i].InputDevice == null && device == controllingDevice))
                     {
                         playSound = true;
                         stats[i].Toggle();
