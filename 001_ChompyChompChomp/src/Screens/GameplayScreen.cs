@@ -210,7 +210,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 		protected override void Initialise()
 		{
 
-			((SandwichFramework.Input.Pc.KeyboardMenuGamePad)ScreenInput.GetDevice(0)).MenuMode = false;
+			((SandwichFramework.Input.Pc.KeyboardMenuGamePad)ScreenInput.GetDevice(SandwichFramework.Input.Player.PlayerOne)).MenuMode = false;
 
 			frantic = false;
 			gameRunning = false;
@@ -308,7 +308,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 					{
 						gameRunning = false;
 						controllerVibration.Pause();
-						((SandwichFramework.Input.Pc.KeyboardMenuGamePad)ScreenInput.GetDevice(0)).MenuMode = true;
+						((SandwichFramework.Input.Pc.KeyboardMenuGamePad)ScreenInput.GetDevice(SandwichFramework.Input.Player.PlayerOne)).MenuMode = true;
 						gameOver.Transition();
 					}
 				}
