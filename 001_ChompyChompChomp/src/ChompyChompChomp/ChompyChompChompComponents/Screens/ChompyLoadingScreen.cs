@@ -135,12 +135,12 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
 					while (localGamer.IsDataAvailable)
 					{
-						NetworkGamer gamer2;
-						localGamer.ReceiveData(settings.NetworkManager.PacketReader, out gamer2);
+						NetworkGamer sender;
+						localGamer.ReceiveData(settings.NetworkManager.PacketReader, out sender);
 						byte b = settings.NetworkManager.PacketReader.ReadByte();
 						if (b == (byte)Packets.Ready)
 						{
-							foreach (NetworkGamer gamer in gamer2.Machine.Gamers)
+							foreach (NetworkGamer gamer in sender.Machine.Gamers)
 							{
 								readyPlayers[gamer.Id] = true;
 							}
@@ -168,16 +168,16 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
 					if (startGame)
 					{
-						PacketWriter players = settings.NetworkManager.PacketWriter;
+						PacketWriter packetWriter = settings.NetworkManager.PacketWriter;
 						foreach (NetworkGamer gamer in settings.NetworkManager.Session.AllGamers)
 						{
 							float time = worstTime - (float)gamer.RoundtripTime.TotalMilliseconds / 2;
 							if (time < 0f)
 								time = 0f;
 
-							players.Write((byte)Packets.StartTime);
-							players.Write((short)time);
-							localGamer.SendData(players, SendDataOptions.ReliableInOrder, gamer);
+							packetWriter.Write((byte)Packets.StartTime);
+							packetWriter.Write((short)time);
+							localGamer.SendData(packetWriter, SendDataOptions.ReliableInOrder, gamer);
 						}
 
 						notReady = false;
@@ -189,8 +189,8 @@ namespace LorlaZa.ChompyChompChomp.Screens
 			{
 				while (localGamer.IsDataAvailable)
 				{
-					NetworkGamer gamer2;
-					localGamer.ReceiveData(settings.NetworkManager.PacketReader, out gamer2);
+					NetworkGamer sender;
+					localGamer.ReceiveData(settings.NetworkManager.PacketReader, out sender);
 					byte b = settings.NetworkManager.PacketReader.ReadByte();
 					if (b == (byte)Packets.StartTime)
 					{
