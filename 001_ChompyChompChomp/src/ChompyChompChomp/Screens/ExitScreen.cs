@@ -40,7 +40,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             this.advanceSound = this.sound.Add("Audio/Advance");
             this.retreatSound = this.sound.Add("Audio/Retreat");
-            this.menuSound = this.sound.Add("Audio/Pip", 5);
+            this.menuSound = this.sound.Add("Audio/Pip", SoundLimit.High);
 
             int background = this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             Color backgroundColour = new Color(ExitAlpha, ExitAlpha, ExitAlpha, ExitAlpha);

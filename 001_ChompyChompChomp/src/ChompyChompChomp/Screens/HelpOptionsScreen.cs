@@ -44,7 +44,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             advanceSound = sound.Add("Audio/Advance");
             retreatSound = sound.Add("Audio/Retreat");
-            menuSound = sound.Add("Audio/Pip", 5);
+            menuSound = sound.Add("Audio/Pip", SoundLimit.High);
 
             graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 

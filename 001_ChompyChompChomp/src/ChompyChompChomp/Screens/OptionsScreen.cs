@@ -44,7 +44,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             text = new TextComponent(resourcePool);
             advanceSound = sound.Add("Audio/Advance", 7);
             retreatSound = sound.Add("Audio/Retreat");
-            menuSound = sound.Add("Audio/Pip", 5);
+            menuSound = sound.Add("Audio/Pip", SoundLimit.High);
             menuTickSound = sound.Add("Audio/Tick");
             graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             text.Add("Fonts/MenuFontDark", "Settings", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height * 0.15f));

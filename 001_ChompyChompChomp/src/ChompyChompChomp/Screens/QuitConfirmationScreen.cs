@@ -44,7 +44,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             advanceSound = sound.Add("Audio/Menu/Advance");
             retreatSound = sound.Add("Audio/Menu/Retreat");
-            menuSound = sound.Add("Audio/Menu/Pip", 5);
+            menuSound = sound.Add("Audio/Menu/Pip", SoundLimit.High);
 
             int overlay = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             graphics.SetColour(overlay, new Color(ExitAlpha, ExitAlpha, ExitAlpha, ExitAlpha));

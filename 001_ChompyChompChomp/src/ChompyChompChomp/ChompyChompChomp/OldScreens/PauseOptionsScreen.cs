@@ -49,7 +49,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             advanceSound = sound.Add("Audio/Menu/Advance", 7);
             retreatSound = sound.Add("Audio/Menu/Retreat");
-            menuSound = sound.Add("Audio/Menu/Pip", 5);
+            menuSound = sound.Add("Audio/Menu/Pip", SoundLimit.High);
             menuTickSound = sound.Add("Audio/Menu/Tick");
 
             int backgroundGraphics = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);

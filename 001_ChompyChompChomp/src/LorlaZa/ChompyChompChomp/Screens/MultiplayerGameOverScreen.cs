@@ -91,7 +91,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             gameStatsMusic = sound.Add("Audio/ChompyGameStatsMusic");
             advanceSound = sound.Add("Audio/Menu/Advance");
             retreatSound = sound.Add("Audio/Menu/Retreat");
-            menuSound = sound.Add("Audio/Menu/Pip", 5);
+            menuSound = sound.Add("Audio/Menu/Pip", SoundLimit.High);
             float multiplier = resourcePool.ScreenBounds.Width / 8f;
             readyPlayers = new Dictionary<byte, bool>(GameSession.MaxPlayers - 1);
             scores = new List<int>();
