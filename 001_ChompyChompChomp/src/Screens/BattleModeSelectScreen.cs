@@ -56,7 +56,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             retreatSound = sound.Add("Audio/Retreat");
             menuSound = sound.Add("Audio/Pip", SoundLimit.High);
 
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
             text.Add("Fonts/MenuFontDark", "Mode Select",
                      new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height*0.15f));

@@ -43,7 +43,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 			this.settings.GameSoundComponent = new SoundComponent(this.settings.SoundVolume, resourcePool);
 			gameStatsMusic = this.settings.GameSoundComponent.Add("Audio/ChompyGameStatsMusic");
 
-			graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+			graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 
 			bigScore = text.Add("Fonts/WhiteUnderlay", new string(' ', 6),
 			                    new Vector2(resourcePool.ScreenBounds.Width*0.5f, resourcePool.ScreenBounds.Height*0.20f),

@@ -57,7 +57,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                          new Vector2(resourcePool.ScreenBounds.Width*0.81f, resourcePool.ScreenBounds.Height*0.875f),
                          new Vector2(0.6f));
 
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             arrowLeftId = graphics.Add("Textures/SelectionArrows",
                                        new Vector2(resourcePool.ScreenBounds.Width*0.10f,
                                                    resourcePool.ScreenBounds.Height*0.5f), 0.8f);

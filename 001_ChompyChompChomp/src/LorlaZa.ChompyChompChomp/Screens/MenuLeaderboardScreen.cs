@@ -175,7 +175,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                     this.resourcePool.ScreenBounds.Width * 1.5f, this.resourcePool.ScreenBounds.Height * 0.15f));
 
             // Add the background
-            this.graphics.Add("Textures/Background", this.resourcePool.ScreenBounds.Centre, 1f);
+            this.graphics.Add("Textures/Background", this.resourcePool.ScreenBounds.Centre, Layers.Background);
 
             this.singlePlayerLeaderboardBackground = this.graphics.Add("Textures/LeaderboardLong", new Vector2(this.resourcePool.ScreenBounds.Width * 0.5f, this.resourcePool.ScreenBounds.Height * 0.525f), 0.8f);
             this.multiPlayerLeaderboardBackground = this.graphics.Add("Textures/LeaderboardLong", new Vector2(this.resourcePool.ScreenBounds.Width * 1.5f, this.resourcePool.ScreenBounds.Height * 0.525f), 0.8f);

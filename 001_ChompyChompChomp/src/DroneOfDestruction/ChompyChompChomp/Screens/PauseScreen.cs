@@ -42,7 +42,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             retreatSound = sound.Add("Audio/Menu/Retreat");
             menuSound = sound.Add("Audio/Menu/Pip", SoundLimit.High);
 
-            int background = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            int background = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             graphics.SetColour(background, new Color(PauseAlpha, PauseAlpha, PauseAlpha, PauseAlpha));
 
             text.Add("Fonts/MenuFontDark", "Pause", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height * 0.15f));

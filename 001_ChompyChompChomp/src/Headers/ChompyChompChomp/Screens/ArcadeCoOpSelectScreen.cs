@@ -52,7 +52,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             this.retreatSound = this.sound.Add("Audio/Retreat");
             this.characterJoinSound = this.sound.Add("Audio/CharSelect", 8);
             this.text.Add("Fonts/MenuFontDark", "Co-op", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height * 0.15f));
-            this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            this.graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             this.xboxButtonFactory = new XBoxButtonFactory(this.graphics, this.text);
 
             var sleepTextures = new string[16];

@@ -37,7 +37,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 
             retreatSound = sound.Add("Audio/Retreat");
 
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1.0f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             graphics.Add("Textures/CreditsScreen", resourcePool.ScreenBounds.Centre, 0.8f);
 
             var xBoxButtonFactory = new XBoxButtonFactory(graphics, text);

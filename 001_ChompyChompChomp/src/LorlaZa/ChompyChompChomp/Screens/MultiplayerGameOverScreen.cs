@@ -98,7 +98,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
             //
             // Background 
             //
-            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+            graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
             //
             // Text
             //

@@ -47,7 +47,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
 			advanceSound = sound.Add("Audio/Advance");
 			retreatSound = sound.Add("Audio/Retreat");
 			menuSound = sound.Add("Audio/Pip", SoundLimit.High);
-			int background = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, 1f);
+			int background = graphics.Add("Textures/Background", resourcePool.ScreenBounds.Centre, Layers.Background);
 			graphics.SetColour(background, new Color(ExitAlpha, ExitAlpha, ExitAlpha, ExitAlpha));
 			text.Add("Fonts/MenuFontDark", "Quitting will end the session", new Vector2(resourcePool.ScreenBounds.Centre.X, resourcePool.ScreenBounds.Height*0.25f),
 			         new Vector2(0.8f, 0.8f));
