@@ -98,7 +98,7 @@ namespace LorlaZa.ChompyChompChomp.Screens
                 {
                     // Make sure the start button isn't thought of as having been pressed when it
                     // wasn't.
-                    ((KeyboardMenuGamePad)ScreenInput.GetDevice(0)).MenuMode = true;
+                    ((KeyboardMenuGamePad)ScreenInput.GetDevice(SandwichFramework.Input.Player.PlayerOne)).MenuMode = true;
 
                     sound.Play(retreatSound);
                     settings.NetworkManager.LeaveSession();
